@@ -28,5 +28,22 @@ namespace Alvinix.LB
             }
         }
 
+        /// <summary>
+        /// Header values of a BAI lockbox file, kept while the file is read so that each detail
+        /// record ("4") can take the values of the file ("1"), batch ("5") and remittance ("6")
+        /// records before it. Values are stored trimmed, as read from the file.
+        /// </summary>
+        public class CWLBBAIFile
+        {
+            public string OriginCode;
+            public string DepositDate;
+            public string BatchNbr;
+            public string LockboxNbr;
+            public string RemittanceAmt;
+            public string RemittanceID;
+            public string AccountNbr;
+            public string CheckNbr;
+            public string RemitterName;
+        }
     }
 }

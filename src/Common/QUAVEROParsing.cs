@@ -267,13 +267,14 @@ namespace Alvinix.LB.Common
             {
                 result.Add(x.Groups["1"].Value);
 
-                // The regex does not match an empty field between two delimiters, so that field is
-                // added here.
+                // The regex does not match an empty field between two delimiters, so each such
+                // field is added here.
                 int nextPos = x.Index + x.Length;
-                if (nextPos <
+                while (nextPos <
                     line.Length && (line.Substring(nextPos, 1) == delimiter))
                 {
                     result.Add("");
+                    nextPos++;
                 }
             }
 

@@ -1,0 +1,119 @@
+using System;
+using PX.Data;
+
+namespace Alvinix.LB
+{
+    /// <summary>
+    /// One accumulator of a lockbox schema; its QUAVEROSchemaAction rows say how the accumulator
+    /// changes while a file is read.
+    /// </summary>
+    [Serializable]
+    [PXCacheName(QUAVEROMessages.QUAVEROCacheName.CWLBSCHEMAACCUM)]
+    public class QUAVEROSchemaAccum : PXBqlTable, IBqlTable
+    {
+        #region SchemaId
+
+        /// <summary>
+        /// Filled from the parent schema's identity on save, so rows inserted alongside a new
+        /// schema pick up its generated ID.
+        /// </summary>
+        [PXDBInt(IsKey = true)]
+        [PXUIField(DisplayName = "Schema ID")]
+        [PXDBDefault(typeof(QUAVEROSchema.schemaId))]
+        [PXParent(typeof(Select<QUAVEROSchema, Where<QUAVEROSchema.schemaId, Equal<Current<QUAVEROSchemaAccum.schemaId>>>>))]
+        public virtual Int32? SchemaId { get; set; }
+
+        public abstract class schemaId : PX.Data.BQL.BqlInt.Field<schemaId> { }
+
+        #endregion
+
+        #region AccumId
+
+        /// <summary>
+        /// Index into the upload's accumulator array, so it must stay below 20; slot 0 is the line
+        /// counter used in error messages.
+        /// </summary>
+        [PXDBInt(IsKey = true)]
+        [PXUIField(DisplayName = "Accumulator ID")]
+        public virtual Int32? AccumId { get; set; }
+
+        public abstract class accumId : PX.Data.BQL.BqlInt.Field<accumId> { }
+
+        #endregion
+
+        #region Descr
+
+        [PXDBString(500, IsUnicode = true)]
+        [PXUIField(DisplayName = "Descr")]
+        public virtual String Descr { get; set; }
+
+        public abstract class descr : PX.Data.BQL.BqlString.Field<descr> { }
+
+        #endregion
+
+        #region ActionCntr
+        /// <summary>
+        /// Last action number used; each inserted QUAVEROSchemaAction takes the next one.
+        /// </summary>
+        [PXDBInt()]
+        [PXDefault(0)]
+        [PXUIField(DisplayName = "Action Counter")]
+        public virtual Int32? ActionCntr { get; set; }
+
+        public abstract class actionCntr : PX.Data.BQL.BqlInt.Field<actionCntr> { }
+        #endregion
+
+        #region System Columns
+
+        #region CreatedByID
+        [PXDBCreatedByID]
+        public virtual Guid? CreatedByID { get; set; }
+        public abstract class createdByID : PX.Data.BQL.BqlGuid.Field<createdByID> { }
+        #endregion
+
+        #region CreatedByScreenID
+        [PXDBCreatedByScreenID]
+        public virtual string CreatedByScreenID { get; set; }
+        public abstract class createdByScreenID : PX.Data.BQL.BqlString.Field<createdByScreenID> { }
+        #endregion
+
+        #region CreatedDateTime
+        [PXDBCreatedDateTime]
+        public virtual DateTime? CreatedDateTime { get; set; }
+        public abstract class createdDateTime : PX.Data.BQL.BqlDateTime.Field<createdDateTime> { }
+        #endregion
+
+        #region LastModifiedByID
+        [PXDBLastModifiedByID]
+        public virtual Guid? LastModifiedByID { get; set; }
+        public abstract class lastModifiedByID : PX.Data.BQL.BqlGuid.Field<lastModifiedByID> { }
+        #endregion
+
+        #region LastModifiedByScreenID
+        [PXDBLastModifiedByScreenID]
+        public virtual string LastModifiedByScreenID { get; set; }
+        public abstract class lastModifiedByScreenID : PX.Data.BQL.BqlString.Field<lastModifiedByScreenID> { }
+        #endregion
+
+        #region LastModifiedDateTime
+        [PXDBLastModifiedDateTime]
+        public virtual DateTime? LastModifiedDateTime { get; set; }
+        public abstract class lastModifiedDateTime : PX.Data.BQL.BqlDateTime.Field<lastModifiedDateTime> { }
+        #endregion
+
+        #region tstamp
+        [PXDBTimestamp]
+        [PXUIField(DisplayName = "Tstamp")]
+        public virtual byte[] Tstamp { get; set; }
+        public abstract class tstamp : PX.Data.BQL.BqlByteArray.Field<tstamp> { }
+        #endregion
+
+        #region NoteID
+        [PXNote()]
+        public virtual Guid? NoteID { get; set; }
+        public abstract class noteID : PX.Data.BQL.BqlGuid.Field<noteID> { }
+        #endregion
+
+        #endregion
+    }
+}
