@@ -295,6 +295,7 @@ namespace PX.Data
         // UI state: visibility, enabled state and errors per row and field.
         PXFieldState UI(object row, string field)
         {
+            row = row == null ? null : Locate(row)?.Row ?? row;
             if (!ui.TryGetValue(row ?? NoRow, out var fields)) ui[row ?? NoRow] = fields = new Dictionary<string, PXFieldState>(StringComparer.OrdinalIgnoreCase);
             if (!fields.TryGetValue(field, out var state))
             {
@@ -350,8 +351,9 @@ namespace PX.Data
 
         // Saving
 
-        internal void PersistInsertedUpdated()
+        internal List<object> PersistInsertedUpdated()
         {
+            var persisted = new List<object>();
             foreach (var e in Entries.Where(x => x.Status == PXEntryStatus.Inserted || x.Status == PXEntryStatus.Updated).ToList())
             {
                 bool inserted = e.Status == PXEntryStatus.Inserted;
@@ -363,8 +365,9 @@ namespace PX.Data
                         Graph.Translations.Add((ItemType, f.Name, f.Property.GetValue(before), f.Property.GetValue(e.Row)));
                 if (e.DbId == null || !PXDatabase.Update(e.DbId.Value, Copy(e.Row, true)))
                     e.DbId = PXDatabase.Insert(Copy(e.Row, true));
-                Graph.Raise("RowPersisted", this, null, e.Row);
+                persisted.Add(e.Row);
             }
+            return persisted;
         }
 
         internal void PersistDeleted()

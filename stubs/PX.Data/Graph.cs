@@ -166,8 +166,10 @@ namespace PX.Data
             using (var scope = new PXTransactionScope())
             {
                 Translations = new List<(Type, string, object, object)>();
-                foreach (var c in caches) c.PersistInsertedUpdated();
+                var persisted = caches.Select(c => (Cache: c, Rows: c.PersistInsertedUpdated())).ToList();
                 foreach (var c in caches) c.PersistDeleted();
+                foreach (var (cache, rows) in persisted)
+                    foreach (var row in rows) Raise("RowPersisted", cache, null, row);
                 scope.Complete();
             }
             foreach (var c in caches) c.Persisted();

@@ -12,9 +12,11 @@ namespace PX.Objects.CS
         readonly Type numberingSearch;
         public AutoNumberAttribute(Type setupField, Type dateField) { numberingSearch = setupField; }
 
+        string NumberingID(PXCache cache) => (string)BqlEngine.SelectValue(cache.Graph, numberingSearch, null);
+
         Numbering Numbering(PXCache cache)
         {
-            var id = (string)BqlEngine.SelectValue(cache.Graph, numberingSearch, null);
+            var id = NumberingID(cache);
             if (string.IsNullOrEmpty(id)) throw new PXException("The numbering sequence is not set up.");
             return PXSelect<Numbering, Where<Numbering.numberingID, Equal<Required<Numbering.numberingID>>>>.Select(cache.Graph, id)
                 ?? throw new PXException("The numbering sequence {0} cannot be found.", id);
@@ -28,8 +30,10 @@ namespace PX.Objects.CS
 
         internal override void RowPersisting(PXCache cache, object row, bool inserted)
         {
+            var value = PXCache.GetValueOf(row, FieldName);
+            if (!inserted || (value != null && string.IsNullOrEmpty(NumberingID(cache)))) return;
             var numbering = Numbering(cache);
-            if (!inserted || !Equals(PXCache.GetValueOf(row, FieldName), numbering.NewSymbol)) return;
+            if (!Equals(value, numbering.NewSymbol)) return;
             var sequence = PXDatabase.Rows(typeof(NumberingSequence))
                 .Where(r => ((NumberingSequence)r.Data).NumberingID == numbering.NumberingID && ((NumberingSequence)r.Data).StartDate <= DateTime.Today)
                 .OrderByDescending(r => ((NumberingSequence)r.Data).StartDate)
