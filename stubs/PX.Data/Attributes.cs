@@ -164,6 +164,7 @@ namespace PX.Data
         internal override void RowPersisting(PXCache cache, object row, bool inserted)
         {
             var value = PXCache.GetValueOf(row, FieldName);
+            if (value == null && inserted) Default(cache, row, out value);
             foreach (var t in cache.Graph.Translations)
                 if (BqlEngine.Table(source).IsAssignableFrom(t.Table) && string.Equals(t.Field, source.Name, StringComparison.OrdinalIgnoreCase) && Equals(t.Old, value))
                     value = t.New;

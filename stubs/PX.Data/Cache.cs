@@ -161,7 +161,7 @@ namespace PX.Data
 
         bool SameKeys(object a, object b) =>
             ItemType.IsInstanceOfType(a) && ItemType.IsInstanceOfType(b) &&
-            Def.Keys.All(k => BqlEngine.Compare(k.Property.GetValue(a), k.Property.GetValue(b), "Equal"));
+            Def.Keys.All(k => k.Property.GetValue(a) == null ? k.Property.GetValue(b) == null : BqlEngine.Compare(k.Property.GetValue(a), k.Property.GetValue(b), "Equal"));
 
         /// <summary>Rows of the database that are not in the cache yet enter it and raise RowSelecting.</summary>
         internal List<object> MergedRows()
