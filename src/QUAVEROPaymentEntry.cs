@@ -481,13 +481,13 @@ namespace Alvinix.LB
 
                     case "A":
                       try { accum[(int)action.AccumId] += parser.GetNumberValue((int)action.FieldID); }
-                      catch (Exception e) { throw new PXException(PXMessages.LocalizeFormat("Action: File Format Error: {0} = Line #: {1}  Field#: {2}  Value: {3}", e.Message, accum[0], action.FieldID, parser.Fields[(int)action.FieldID])); }
+                      catch (Exception e) { throw new PXException(PXMessages.LocalizeFormat("Action: File Format Error: {0} = Line #: {1}  Field#: {2}  Value: {3}", e.Message, accum[0], action.FieldID, parser.Fields[(int)action.FieldID - 1])); }
                       break;
 
                     case "T":
                       decimal Field = 0;
                       try { Field = parser.GetNumberValue((int)action.FieldID); }
-                      catch (Exception e) { throw new PXException(PXMessages.LocalizeFormat("Action: File Format Error: {0} = Line #: {1}  Field#: {2}  Value: {3}", e.Message, accum[0], action.FieldID, parser.Fields[(int)action.FieldID])); }
+                      catch (Exception e) { throw new PXException(PXMessages.LocalizeFormat("Action: File Format Error: {0} = Line #: {1}  Field#: {2}  Value: {3}", e.Message, accum[0], action.FieldID, parser.Fields[(int)action.FieldID - 1])); }
 
                       if (accum[(int)action.AccumId] != Field)
                       {
@@ -719,7 +719,7 @@ namespace Alvinix.LB
               resultRow = SearchForInvoiceDocument(cleanedInvoiceNbr, customerID);
               if (resultRow == null)
               {
-                cleanedInvoiceNbr = GetInvoiceWithPrefix(lockRow.InvoiceNbr, "IN-");
+                cleanedInvoiceNbr = GetInvoiceWithPrefix(lockRow.InvoiceNbr, QUAVEROConstants.InvoicePrefix1);
                 resultRow = SearchForInvoiceDocument(cleanedInvoiceNbr, customerID);
               } else
               {
@@ -772,7 +772,7 @@ namespace Alvinix.LB
               resultRow = SearchByReference(cleanedInvoiceNbr);
               if (resultRow == null)
               {
-                cleanedInvoiceNbr = GetInvoiceWithPrefix(lockRow.InvoiceNbr, "IN-");
+                cleanedInvoiceNbr = GetInvoiceWithPrefix(lockRow.InvoiceNbr, QUAVEROConstants.InvoicePrefix1);
                 resultRow = SearchForInvoiceDocument(cleanedInvoiceNbr, customerID);
               } else
               {
