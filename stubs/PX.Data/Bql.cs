@@ -21,14 +21,12 @@ namespace PX.Data
     public class decimal0 : BqlConstantBase { public decimal0() : base(0m) { } }
 
     // Classic conditions
-    public class Where<TOperand> { }
     public class Where<TOperand, TComparison> { }
     public class Where<TOperand, TComparison, TNext> { }
     public class Where2<TCondition, TNext> { }
     public class And<TCondition> { }
     public class And<TOperand, TComparison> { }
     public class And<TOperand, TComparison, TNext> { }
-    public class Or<TCondition> { }
     public class Or<TOperand, TComparison> { }
     public class Or<TOperand, TComparison, TNext> { }
     public class On<TOperand, TComparison> { }
@@ -37,7 +35,6 @@ namespace PX.Data
     public class NotEqual<TOperand> { }
     public class Like<TOperand> { }
     public class Required<TField> : IBqlOperand { }
-    public class Optional<TField> : IBqlOperand { }
     public class Current<TField> : IBqlOperand { }
 
     // Classic commands

@@ -195,13 +195,13 @@ namespace PX.Data
                 list.Add((false, Condition(a[0], ref index)));
                 list.AddRange(Chain(a[1], ref index));
             }
-            else if (a.Length == 1 && (n == "Where" || n == "And" || n == "Or"))
-                list.Add((isOr, Condition(a[0], ref index)));
+            else if (a.Length == 1 && n == "And")
+                list.Add((false, Condition(a[0], ref index)));
             else if (n == "Where" || n == "And" || n == "Or" || n == "On")
             {
                 var left = Operand(a[0], ref index);
                 string op = Name(a[1]);
-                var right = Args(a[1]).Length > 0 ? Operand(Args(a[1])[0], ref index) : (c => null);
+                var right = Operand(Args(a[1])[0], ref index);
                 list.Add((isOr, c => Compare(left(c), right(c), op)));
                 if (a.Length == 3) list.AddRange(Chain(a[2], ref index));
             }
@@ -219,7 +219,7 @@ namespace PX.Data
                 return c => value;
             }
             if (IsField(t)) return c => RowValue(c, t);
-            if (n == "Current" || n == "Optional" || (t.IsNested && n == "FromCurrent"))
+            if (n == "Current" || (t.IsNested && n == "FromCurrent"))
             {
                 var f = a[a.Length - 1];
                 return c => CurrentValue(c, f);
@@ -298,8 +298,6 @@ namespace PX.Data
         /// and trailing blanks, Like takes % and _.</summary>
         public static bool Compare(object left, object right, string op)
         {
-            if (op == "Null") return left == null;
-            if (op == "NotNull") return left != null;
             if (left == null || right == null) return false;
             if (op == "Like")
             {

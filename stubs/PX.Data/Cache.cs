@@ -115,25 +115,18 @@ namespace PX.Data
 
         public PXGraph Graph { get; }
         public Type ItemType { get; }
-        public Type GetItemType() => ItemType;
         public object Current { get; set; }
         public bool ForceExceptionHandling { get; set; }
 
-        IEnumerable<object> With(PXEntryStatus status) => Entries.Where(e => e.Status == status).Select(e => e.Row).ToList();
-        public IEnumerable Inserted => With(PXEntryStatus.Inserted);
-        public IEnumerable Updated => With(PXEntryStatus.Updated);
-        public IEnumerable Deleted => With(PXEntryStatus.Deleted);
+        public IEnumerable Updated => Entries.Where(e => e.Status == PXEntryStatus.Updated).Select(e => e.Row).ToList();
         public bool IsDirty => Def.Persistable && Entries.Any(e => e.Status != PXEntryStatus.Notchanged);
 
         public object CreateInstance() => Activator.CreateInstance(ItemType);
         public object CreateCopy(object row) => Copy(row);
 
         public object GetValue(object row, string field) => GetValueOf(row, field);
-        public object GetValue<TField>(object row) where TField : IBqlField => GetValueOf(row, typeof(TField).Name);
         public void SetValue(object row, string field, object value) => SetValueOf(row, field, value);
         public void SetValue<TField>(object row, object value) where TField : IBqlField => SetValueOf(row, typeof(TField).Name, value);
-
-        public PXEntryStatus GetStatus(object row) => Locate(row)?.Status ?? PXEntryStatus.Notchanged;
 
         public void SetStatus(object row, PXEntryStatus status)
         {
@@ -258,7 +251,6 @@ namespace PX.Data
             else e.Status = PXEntryStatus.Deleted;
             if (ReferenceEquals(Current, e.Row)) Current = null;
             foreach (var a in Def.Attributes) a.RowDeleted(this, e.Row);
-            Graph.Raise("RowDeleted", this, null, e.Row);
             foreach (var (child, r) in children) child.Delete(r);
             return e.Row;
         }
@@ -284,7 +276,6 @@ namespace PX.Data
         internal bool SetValueExt(object row, string field, object value, bool externalCall)
         {
             var name = Def.Field(field).Name;
-            value = Graph.Raise("FieldUpdating", this, name, row, null, externalCall, null, value).NewValue;
             foreach (var a in Def.Field(name).Attributes) a.FieldUpdating(this, row, ref value);
             var verifying = Graph.Raise("FieldVerifying", this, name, row, null, externalCall, null, value);
             if (verifying.Cancel) return false;

@@ -221,7 +221,6 @@ namespace PX.Data
         readonly PXGraph graph;
         internal PXActionCollection(PXGraph graph) : base(StringComparer.OrdinalIgnoreCase) { this.graph = graph; }
         public void PressSave() => graph.Persist();
-        public void PressCancel() => graph.Clear();
     }
 
     public class PXAdapter
@@ -306,12 +305,10 @@ namespace PX.Data
         public class RowInserting<T> : RowArgs<T> { }
         public class RowInserted<T> : RowArgs<T> { }
         public class RowUpdated<T> : RowArgs<T> { public T OldRow => (T)OldRowObject; }
-        public class RowDeleted<T> : RowArgs<T> { }
         public class RowPersisting<T> : RowArgs<T> { }
         public class RowPersisted<T> : RowArgs<T> { }
         public class FieldDefaulting<TField> : Args { public object Row => RowObject; }
         public class FieldUpdated<T, TField> : RowArgs<T> { }
         public class FieldVerifying<T, TField> : RowArgs<T> { }
-        public class FieldUpdating<T, TField> : RowArgs<T> { }
     }
 }

@@ -13,8 +13,6 @@ namespace PX.Data
 
     public class PXSetPropertyException : PXException
     {
-        public PXSetPropertyException(string message) : base(message) { ErrorLevel = PXErrorLevel.Error; }
-        public PXSetPropertyException(string format, PXErrorLevel errorLevel) : base(format) { ErrorLevel = errorLevel; }
         public PXSetPropertyException(IBqlTable item, string format, PXErrorLevel errorLevel) : base(format) { ErrorLevel = errorLevel; }
         public PXSetPropertyException(IBqlTable item, string format, params object[] args) : base(format, args) { ErrorLevel = PXErrorLevel.Error; }
         public PXErrorLevel ErrorLevel { get; }

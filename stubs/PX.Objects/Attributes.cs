@@ -91,10 +91,10 @@ namespace PX.Objects.CM
     {
         readonly Type baseField;
         public PXDBCurrencyAttribute(Type curyInfoID, Type baseField) { this.baseField = baseField; }
-        internal override void RowInserted(PXCache cache, object row) => PXCache.SetValueOf(row, baseField.Name, PXCache.GetValueOf(row, FieldName));
+        internal override void RowInserted(PXCache cache, object row) => PXCurrencyAttribute.Follow(row, FieldName, baseField);
         internal override void FieldUpdated(PXCache cache, object row, string field, object oldValue)
         {
-            if (field == FieldName) PXCache.SetValueOf(row, baseField.Name, PXCache.GetValueOf(row, FieldName));
+            if (field == FieldName) PXCurrencyAttribute.Follow(row, FieldName, baseField);
         }
     }
 
@@ -102,11 +102,15 @@ namespace PX.Objects.CM
     {
         readonly Type baseField;
         public PXCurrencyAttribute(Type curyInfoID, Type baseField) { this.baseField = baseField; }
-        internal override void RowInserted(PXCache cache, object row) => PXCache.SetValueOf(row, baseField.Name, PXCache.GetValueOf(row, FieldName));
+        internal override void RowInserted(PXCache cache, object row) => Follow(row, FieldName, baseField);
         internal override void FieldUpdated(PXCache cache, object row, string field, object oldValue)
         {
-            if (field == FieldName) PXCache.SetValueOf(row, baseField.Name, PXCache.GetValueOf(row, FieldName));
+            if (field == FieldName) Follow(row, FieldName, baseField);
         }
+
+        /// <summary>The base amount follows the currency amount at rate 1.</summary>
+        internal static void Follow(object row, string curyField, Type baseField) =>
+            PXCache.SetValueOf(row, baseField.Name, PXCache.GetValueOf(row, curyField));
     }
 
     public class PXDBBaseCuryAttribute : PXDBDecimalAttribute { }

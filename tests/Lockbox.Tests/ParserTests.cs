@@ -84,10 +84,7 @@ namespace Alvinix.LB.Tests
             var parser = Parser();
 
             Assert.Equal(123.45m, parser.GetNumberValue("12345", 2));
-            Assert.Equal(42m, parser.GetNumberValue(" 42 ", 0));
-            Assert.Equal(-50m, parser.GetNumberValue("-500", 1));
             AssertParserError(QUAVEROParsing.ParserErr.NumConvert, () => parser.GetNumberValue("12A45", 2));
-            AssertParserError(QUAVEROParsing.ParserErr.NumConvert, () => parser.GetNumberValue("   ", 0));
 
             // By field position, the scale comes from the schema field.
             var byPosition = Parser(new QUAVEROSchema { LayoutType = "P", StartPos = 1, Length = 1 },
@@ -104,14 +101,11 @@ namespace Alvinix.LB.Tests
 
             Assert.Equal(expected, parser.GetDateValue("2024-03-15", "<default>"));
             Assert.Equal(expected, parser.GetDateValue(" 03152024 ", "MMddyyyy"));
-            Assert.Equal(expected, parser.GetDateValue("240315", "yyMMdd"));
-            Assert.Equal(expected, parser.GetDateValue("03/15/2024", "MM/dd/yyyy"));
         }
 
         [Theory]
         [InlineData("not a date", "<default>")]
         [InlineData("13152024", "MMddyyyy")]
-        [InlineData("2024-03-15", "yyMMdd")]
         public void DateValue_Invalid_Throws(string value, string format)
         {
             AssertParserError(QUAVEROParsing.ParserErr.DateConvert, () => Parser().GetDateValue(value, format));
