@@ -45,10 +45,8 @@ namespace PX.Data
             return result;
         }
 
-        public T Insert() => (T)Cache.Insert();
         public T Insert(T row) => (T)Cache.Insert(row);
         public T Update(T row) => (T)Cache.Update(row);
-        public T Delete(T row) => (T)Cache.Delete(row);
         public WebDialogResult AskExt() => View.Answer;
     }
 
@@ -92,7 +90,6 @@ namespace PX.Data
             get => (T)Cache.Current ?? (T)Cache.Insert();
             set => Cache.Current = value;
         }
-        public override PXResultset<T> Select(params object[] pars) => PXResultset<T>.From(new List<PXResult> { new PXResult<T>(Current) });
     }
 
     /// <summary>The one setup row of a table, read on first use.</summary>

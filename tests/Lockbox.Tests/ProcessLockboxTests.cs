@@ -235,7 +235,7 @@ namespace Alvinix.LB.Tests
             var line = graph.PaymentLines.Select().RowCast<QUAVEROPaymentLine>().First();
             graph.PaymentLines.Cache.UpdateFromUI<QUAVEROPaymentLine.createPayment>(line, false);
             Assert.Equal((40m, 240m), (payment.CuryPaymentCreateAmount.Value, payment.CuryPaymentAndApplicationAmount.Value));
-            graph.PaymentLines.Delete(graph.PaymentLines.Select().RowCast<QUAVEROPaymentLine>().Last());
+            graph.PaymentLines.Cache.Delete(graph.PaymentLines.Select().RowCast<QUAVEROPaymentLine>().Last());
             Assert.Equal(500m, payment.CuryTotal.Value);
         }
 
