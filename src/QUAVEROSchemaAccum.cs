@@ -62,58 +62,5 @@ namespace Alvinix.LB
 
         public abstract class actionCntr : PX.Data.BQL.BqlInt.Field<actionCntr> { }
         #endregion
-
-        #region System Columns
-
-        #region CreatedByID
-        [PXDBCreatedByID]
-        public virtual Guid? CreatedByID { get; set; }
-        public abstract class createdByID : PX.Data.BQL.BqlGuid.Field<createdByID> { }
-        #endregion
-
-        #region CreatedByScreenID
-        [PXDBCreatedByScreenID]
-        public virtual string CreatedByScreenID { get; set; }
-        public abstract class createdByScreenID : PX.Data.BQL.BqlString.Field<createdByScreenID> { }
-        #endregion
-
-        #region CreatedDateTime
-        [PXDBCreatedDateTime]
-        public virtual DateTime? CreatedDateTime { get; set; }
-        public abstract class createdDateTime : PX.Data.BQL.BqlDateTime.Field<createdDateTime> { }
-        #endregion
-
-        #region LastModifiedByID
-        [PXDBLastModifiedByID]
-        public virtual Guid? LastModifiedByID { get; set; }
-        public abstract class lastModifiedByID : PX.Data.BQL.BqlGuid.Field<lastModifiedByID> { }
-        #endregion
-
-        #region LastModifiedByScreenID
-        [PXDBLastModifiedByScreenID]
-        public virtual string LastModifiedByScreenID { get; set; }
-        public abstract class lastModifiedByScreenID : PX.Data.BQL.BqlString.Field<lastModifiedByScreenID> { }
-        #endregion
-
-        #region LastModifiedDateTime
-        [PXDBLastModifiedDateTime]
-        public virtual DateTime? LastModifiedDateTime { get; set; }
-        public abstract class lastModifiedDateTime : PX.Data.BQL.BqlDateTime.Field<lastModifiedDateTime> { }
-        #endregion
-
-        #region tstamp
-        [PXDBTimestamp]
-        [PXUIField(DisplayName = "Tstamp")]
-        public virtual byte[] Tstamp { get; set; }
-        public abstract class tstamp : PX.Data.BQL.BqlByteArray.Field<tstamp> { }
-        #endregion
-
-        #region NoteID
-        [PXNote()]
-        public virtual Guid? NoteID { get; set; }
-        public abstract class noteID : PX.Data.BQL.BqlGuid.Field<noteID> { }
-        #endregion
-
-        #endregion
     }
 }
