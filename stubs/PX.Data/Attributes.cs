@@ -23,6 +23,7 @@ namespace PX.Data
         internal virtual void RowUpdated(PXCache cache, object row, object oldRow) { }
         internal virtual void RowDeleted(PXCache cache, object row) { }
         internal virtual void RowSelecting(PXCache cache, object row) { }
+        internal virtual void RowSelected(PXCache cache, object row) { }
         internal virtual void RowPersisting(PXCache cache, object row, bool inserted) { }
         internal virtual void FieldUpdating(PXCache cache, object row, ref object value) { }
         /// <summary>Raised for every field of the row that changed.</summary>
@@ -276,8 +277,21 @@ namespace PX.Data
         public PXStringListAttribute(string[] allowedValues, string[] allowedLabels) { }
     }
 
-    public class PXUIVisibleAttribute : PXEventSubscriberAttribute { public PXUIVisibleAttribute(Type condition) { } }
-    public class PXUIEnabledAttribute : PXEventSubscriberAttribute { public PXUIEnabledAttribute(Type condition) { } }
+    /// <summary>Shows the field of a row while a BQL condition holds on that row.</summary>
+    public class PXUIVisibleAttribute : PXEventSubscriberAttribute
+    {
+        readonly Type condition;
+        public PXUIVisibleAttribute(Type condition) { this.condition = condition; }
+        internal override void RowSelected(PXCache cache, object row) => cache.SetVisible(row, FieldName, BqlEngine.Holds(cache.Graph, condition, row));
+    }
+
+    /// <summary>Enables the field of a row while a BQL condition holds on that row.</summary>
+    public class PXUIEnabledAttribute : PXEventSubscriberAttribute
+    {
+        readonly Type condition;
+        public PXUIEnabledAttribute(Type condition) { this.condition = condition; }
+        internal override void RowSelected(PXCache cache, object row) => cache.SetEnabled(row, FieldName, BqlEngine.Holds(cache.Graph, condition, row));
+    }
 
     // Class, view and action attributes: descriptions only.
     public class PXCacheNameAttribute : Attribute { public PXCacheNameAttribute(string name) { } }

@@ -143,10 +143,22 @@ namespace PX.Data
         internal static object Evaluate(PXGraph graph, Type formula, object row)
         {
             int index = 0;
+            return Operand(formula, ref index)(RowContext(graph, row));
+        }
+
+        /// <summary>Whether a condition (Where) holds on one row.</summary>
+        internal static bool Holds(PXGraph graph, Type condition, object row)
+        {
+            int index = 0;
+            return Condition(condition, ref index)(RowContext(graph, row));
+        }
+
+        static BqlContext RowContext(PXGraph graph, object row)
+        {
             var c = new BqlContext { Graph = graph, Self = row, Params = new object[0] };
             c.Rows.Add(row);
             c.Tables.Add(row.GetType());
-            return Operand(formula, ref index)(c);
+            return c;
         }
 
         /// <summary>The field classes of the given DAC that a formula reads.</summary>

@@ -204,6 +204,7 @@ namespace PX.Data
                     if (value != null) f.Property.SetValue(row, ConvertTo(value, f.Property.PropertyType));
                 }
             if (Graph.Raise("RowInserting", this, null, row).Cancel) return null;
+            if (Def.Keys.Count > 0 && (Entries.Any(x => x.Status != PXEntryStatus.Deleted && x.Status != PXEntryStatus.InsertedDeleted && SameKeys(x.Row, row)) || LoadFromDb(row) != null)) return null;
             foreach (var a in Def.Attributes) a.RowInserting(this, row);
             var e = new Entry { Row = row, Status = PXEntryStatus.Inserted, Snapshot = Copy(row) };
             Entries.Add(e);
@@ -264,6 +265,7 @@ namespace PX.Data
         /// <summary>Sets a value and raises FieldUpdated, as formulas and roll-ups do.</summary>
         internal void SetValueRaise(object row, string field, object value)
         {
+            field = Def.Field(field).Name;
             var old = GetValueOf(row, field);
             SetValueOf(row, field, value);
             var e = Entries.FirstOrDefault(x => ReferenceEquals(x.Row, row));
@@ -322,7 +324,12 @@ namespace PX.Data
         }
 
         /// <summary>The host's part: the UI shows a row.</summary>
-        public void RaiseRowSelected(object row) => Graph.Raise("RowSelected", this, null, row);
+        public void RaiseRowSelected(object row)
+        {
+            if (row != null)
+                foreach (var a in Def.Attributes) a.RowSelected(this, row);
+            Graph.Raise("RowSelected", this, null, row);
+        }
 
         /// <summary>The host's part: the user edits a field of a row in the UI.</summary>
         public object UpdateFromUI<TField>(object row, object value) where TField : IBqlField

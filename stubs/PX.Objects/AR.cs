@@ -92,6 +92,7 @@ namespace PX.Objects.AR
         public abstract class status : PX.Data.BQL.BqlString.Field<status> { }
         public abstract class curyDocBal : PX.Data.BQL.BqlDecimal.Field<curyDocBal> { }
         public abstract class curyOrigDocAmt : PX.Data.BQL.BqlDecimal.Field<curyOrigDocAmt> { }
+        public abstract class hold : PX.Data.BQL.BqlBool.Field<hold> { }
 
         [PXDBString(40, IsUnicode = true)]
         public virtual string ExtRefNbr { get; set; }
@@ -249,6 +250,16 @@ namespace PX.Objects.AR
 
         public PXSelect<ARAdjust, Where<ARAdjust.adjgDocType, Equal<Current<ARPayment.docType>>,
             And<ARAdjust.adjgRefNbr, Equal<Current<ARPayment.refNbr>>>>> Adjustments;
+
+        /// <summary>A payment on hold has status H; taken off hold before release, it is balanced (B).</summary>
+        protected virtual void _(Events.FieldUpdated<ARPayment, ARPayment.hold> e) =>
+            e.Row.Status = e.Row.Hold == true ? ARDocStatus.Hold : ARDocStatus.Balanced;
+
+        /// <summary>Until release, the balance of a payment is its amount.</summary>
+        protected virtual void _(Events.FieldUpdated<ARPayment, ARPayment.curyOrigDocAmt> e)
+        {
+            if (e.Row.Released != true) e.Row.CuryDocBal = e.Row.CuryOrigDocAmt;
+        }
     }
 
     /// <summary>The invoices screen.</summary>

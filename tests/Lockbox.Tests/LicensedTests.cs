@@ -157,8 +157,8 @@ namespace Alvinix.LB.Tests
 
             var reader = new PXGraph();
             var payments = PXSelect<ARPayment>.Select(reader).RowCast<ARPayment>().ToList();
-            Assert.Equal(new[] { ("PMT", "PM0001", acme, "C1", 300m, "CHECK", false), ("PPM", "PM0002", beta, "C3", 20m, null, false), ("PMT", "PM0003", beta, "C2", 80m, null, false) },
-                payments.Select(p => (p.DocType, p.RefNbr, p.CustomerID.Value, p.ExtRefNbr, p.CuryOrigDocAmt.Value, p.PaymentMethodID, p.Hold.Value)));
+            Assert.Equal(new[] { ("PMT", "PM0001", acme, "C1", 300m, "CHECK", false, "B", 300m), ("PPM", "PM0002", beta, "C3", 20m, null, false, "B", 20m), ("PMT", "PM0003", beta, "C2", 80m, null, false, "B", 80m) },
+                payments.Select(p => (p.DocType, p.RefNbr, p.CustomerID.Value, p.ExtRefNbr, p.CuryOrigDocAmt.Value, p.PaymentMethodID, p.Hold.Value, p.Status, p.CuryDocBal.Value)));
             var application = Assert.Single(PXSelect<ARAdjust>.Select(reader).RowCast<ARAdjust>());
             Assert.Equal(("PMT", "PM0001", "INV", "INV-1", 300m), (application.AdjgDocType, application.AdjgRefNbr, application.AdjdDocType, application.AdjdRefNbr, application.CuryAdjgAmt.Value));
             Assert.All(PXSelect<QUAVEROPaymentLine>.Select(reader).RowCast<QUAVEROPaymentLine>(), l => Assert.True(l.PaymentProcessed));

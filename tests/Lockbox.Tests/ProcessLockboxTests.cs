@@ -172,6 +172,11 @@ namespace Alvinix.LB.Tests
             Assert.Equal(new bool?[] { null, null, true }, lines.Select(l => l.Selected));
             cache.UpdateFromUI<QUAVEROPaymentLine.selected>(lines[0], true);
             Assert.Equal(new bool?[] { true, true, true }, lines.Select(l => l.Selected));
+
+            lines[2].Matched = true;
+            cache.Update(lines[2]);
+            lines.ForEach(cache.RaiseRowSelected);
+            Assert.Equal(new[] { true, true, false }, lines.Select(l => cache.GetStateExt<QUAVEROPaymentLine.paymentRefNbr>(l).Enabled));
         }
 
         [Fact]
@@ -231,6 +236,11 @@ namespace Alvinix.LB.Tests
             Assert.Equal((540m, 540m, 340m, 200m, 200m, 540m),
                 (payment.CuryTotal.Value, payment.CuryCheckTotalAmount.Value, payment.CuryPaymentCreateAmount.Value, payment.CuryAppliedAmount.Value,
                  payment.CuryAppPaymentCreateAmount.Value, payment.CuryPaymentAndApplicationAmount.Value));
+            graph.Actions.PressSave();
+            payment = PXSelect<QUAVEROPayment>.Select(new PXGraph());
+            Assert.Equal((540m, 340m, 200m, 200m, 540m),
+                (payment.Total.Value, payment.PaymentCreateAmount.Value, payment.AppliedAmount.Value, payment.AppPaymentCreateAmount.Value, payment.PaymentAndApplicationAmount.Value));
+            payment = graph.PaymentRecords.Current;
 
             var line = graph.PaymentLines.Select().RowCast<QUAVEROPaymentLine>().First();
             graph.PaymentLines.Cache.UpdateFromUI<QUAVEROPaymentLine.createPayment>(line, false);

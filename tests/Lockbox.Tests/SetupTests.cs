@@ -39,8 +39,16 @@ namespace Alvinix.LB.Tests
             graph.SetupRecord.Insert(new QUAVEROSetup { LockBoxPayNumberingID = "LOCKBOX", EnableFileSchema = true, FileLayoutSchema = 7 });
             graph.Save.Press();
 
-            QUAVEROSetup setup = PXGraph.CreateInstance<QUAVEROSetupMaint>().SetupRecord.Select();
+            var reader = PXGraph.CreateInstance<QUAVEROSetupMaint>();
+            QUAVEROSetup setup = reader.SetupRecord.Select();
             Assert.Equal(("LOCKBOX", true, 7), (setup.LockBoxPayNumberingID, setup.EnableFileSchema, setup.FileLayoutSchema));
+
+            var cache = reader.SetupRecord.Cache;
+            cache.RaiseRowSelected(setup);
+            Assert.True(cache.GetStateExt<QUAVEROSetup.fileLayoutSchema>(setup).Visible);
+            setup = (QUAVEROSetup)cache.UpdateFromUI<QUAVEROSetup.enableFileSchema>(setup, false);
+            cache.RaiseRowSelected(setup);
+            Assert.False(cache.GetStateExt<QUAVEROSetup.fileLayoutSchema>(setup).Visible);
         }
 
         [Fact]
@@ -108,6 +116,7 @@ namespace Alvinix.LB.Tests
             var profiles = graph.GetExtension<CWLBxCustomerPaymentMethodMaint>().QUAVEROProfiles;
             profiles.Insert(new CWLBCPMLBProfile { AcctNbr = "111", RoutingNbr = "021000021" });
             profiles.Insert(new CWLBCPMLBProfile { AcctNbr = "222", RoutingNbr = "021000021" });
+            Assert.Null(profiles.Insert(new CWLBCPMLBProfile { AcctNbr = "111", RoutingNbr = "021000021" }));
             graph.Save.Press();
 
             var saved = PXSelect<CWLBCPMLBProfile>.Select(new PXGraph()).RowCast<CWLBCPMLBProfile>().ToList();
