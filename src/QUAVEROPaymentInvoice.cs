@@ -1,5 +1,6 @@
 using System;
 using PX.Data;
+using PX.Objects.CM;
 using AR = PX.Objects.AR;
 
 namespace Alvinix.LB
@@ -37,7 +38,8 @@ namespace Alvinix.LB
 
         #region PaymentInvoiceID
         /// <summary>
-        /// Identity key part, so one payment may list the same invoice on several rows.
+        /// Identity key part: rows are inserted blank (Document Lookup inserts before DocType and
+        /// ARRefNbr are set), so the identity keeps them apart.
         /// </summary>
         [PXDBIdentity(IsKey = true)]
         [PXUIField(Visibility = PXUIVisibility.Invisible, Enabled = false)]
@@ -82,7 +84,7 @@ namespace Alvinix.LB
         /// <summary>
         /// Balance left on the invoice after this batch's pay and write-off amounts.
         /// </summary>
-        [PXDBDecimal(4)]
+        [PXDBBaseCury()]
         [PXDefault(TypeCode.Decimal, "0.0")]
         [PXUIField(DisplayName = "Balance", Enabled = false)]
         public virtual Decimal? DocBal
@@ -99,7 +101,7 @@ namespace Alvinix.LB
         /// <summary>
         /// Amount applied to the invoice; negative for credit memos.
         /// </summary>
-        [PXDBDecimal(4)]
+        [PXDBBaseCury()]
         [PXDefault(TypeCode.Decimal, "0.0")]
         [PXUIField(DisplayName = "Pay Amount")]
         public virtual Decimal? PayAmount
@@ -116,7 +118,7 @@ namespace Alvinix.LB
         /// <summary>
         /// Editable only when SmallBalanceAllow is set; checked against the customer's limit on save.
         /// </summary>
-        [PXDBDecimal(4)]
+        [PXDBBaseCury()]
         [PXDefault(TypeCode.Decimal, "0.0")]
         [PXUIField(DisplayName = "Write-Off Amount")]
         public virtual Decimal? WOAmt
@@ -143,7 +145,7 @@ namespace Alvinix.LB
         #endregion
 
         #region CuryOrigDocAmt
-        [PXDBDecimal(4)]
+        [PXDBBaseCury()]
         [PXDefault(TypeCode.Decimal, "0.0")]
         [PXUIField(DisplayName = "Original Amount", Enabled = false)]
         public virtual Decimal? CuryOrigDocAmt

@@ -1,5 +1,6 @@
 using System;
 using PX.Data;
+using PX.Objects.CM;
 using AR = PX.Objects.AR;
 
 namespace Alvinix.LB
@@ -190,7 +191,7 @@ namespace Alvinix.LB
         /// <summary>
         /// Plain amounts: they are copied as is into the payment line's currency amounts.
         /// </summary>
-        [PXDBDecimal(4)]
+        [PXDBBaseCury()]
         [PXDefault(TypeCode.Decimal, "0.0")]
         [PXUIField(DisplayName = "Check Amount")]
         public virtual Decimal? CheckAmount
@@ -204,7 +205,7 @@ namespace Alvinix.LB
         #endregion
 
         #region InvoiceAmount
-        [PXDBDecimal(4)]
+        [PXDBBaseCury()]
         [PXDefault(TypeCode.Decimal, "0.0")]
         [PXUIField(DisplayName = "Invoice Amount")]
         public virtual Decimal? InvoiceAmount
@@ -218,7 +219,7 @@ namespace Alvinix.LB
         #endregion
 
         #region AppliedAmount
-        [PXDBDecimal(4)]
+        [PXDBBaseCury()]
         [PXDefault(TypeCode.Decimal, "0.0")]
         [PXUIField(DisplayName = "Applied Amount")]
         public virtual Decimal? AppliedAmount

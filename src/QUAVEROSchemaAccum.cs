@@ -41,16 +41,6 @@ namespace Alvinix.LB
 
         #endregion
 
-        #region Descr
-
-        [PXDBString(500, IsUnicode = true)]
-        [PXUIField(DisplayName = "Descr")]
-        public virtual String Descr { get; set; }
-
-        public abstract class descr : PX.Data.BQL.BqlString.Field<descr> { }
-
-        #endregion
-
         #region ActionCntr
         /// <summary>
         /// Last action number used; each inserted QUAVEROSchemaAction takes the next one.

@@ -44,10 +44,10 @@ static class Program
         Field(schemas, 1, 1, 1, null, "S");
         Field(schemas, 2, 2, 8, null, "N", 2);
         Field(schemas, 3, 10, 2, null, "N");
-        schemas.SchemaAccum.Insert(new QUAVEROSchemaAccum { AccumId = 1, Descr = "Invoice total" });
+        schemas.SchemaAccum.Insert(new QUAVEROSchemaAccum { AccumId = 1 });
         schemas.SchemaAction.Insert(new QUAVEROSchemaAction { RecType = "6", FieldID = 7, Action = "A" });
         schemas.SchemaAction.Insert(new QUAVEROSchemaAction { RecType = "9", FieldID = 2, Action = "T" });
-        schemas.SchemaAccum.Insert(new QUAVEROSchemaAccum { AccumId = 2, Descr = "Detail count" });
+        schemas.SchemaAccum.Insert(new QUAVEROSchemaAccum { AccumId = 2 });
         schemas.SchemaAction.Insert(new QUAVEROSchemaAction { RecType = "6", Action = "I" });
         schemas.SchemaAction.Insert(new QUAVEROSchemaAction { RecType = "9", FieldID = 3, Action = "T" });
         schemas.Save.Press();

@@ -7,9 +7,9 @@ namespace PX.Data
 {
     public enum PXPersistingCheck { Null, NullOrBlank, Nothing }
     public enum PXUIVisibility { Undefined, Invisible, Visible, SelectorVisible, Dynamic, Service }
-    public enum PXCacheRights { Denied, Select, Update, Insert, Delete }
+    public enum PXCacheRights { Select }
     public enum PXSpecialButtonType { Default, Save, Cancel, Refresh }
-    public enum PXErrorLevel { Undefined, Warning, Error, RowInfo, RowWarning, RowError }
+    public enum PXErrorLevel { Error, RowWarning }
 
     [AttributeUsage(AttributeTargets.Property | AttributeTargets.Method | AttributeTargets.Class, AllowMultiple = true)]
     public abstract class PXEventSubscriberAttribute : Attribute
@@ -38,7 +38,6 @@ namespace PX.Data
 
     public class PXDBStringAttribute : PXDBFieldAttribute
     {
-        public PXDBStringAttribute() { }
         public PXDBStringAttribute(int length) { }
         public bool IsUnicode { get; set; }
         public bool IsFixed { get; set; }
@@ -100,18 +99,12 @@ namespace PX.Data
 
     public class PXStringAttribute : PXEventSubscriberAttribute
     {
-        public PXStringAttribute() { }
         public PXStringAttribute(int length) { }
-        public bool IsUnicode { get; set; }
     }
     public class PXIntAttribute : PXEventSubscriberAttribute { }
     public class PXBoolAttribute : PXEventSubscriberAttribute { }
     public class PXDateAttribute : PXEventSubscriberAttribute { }
-    public class PXDecimalAttribute : PXEventSubscriberAttribute
-    {
-        public PXDecimalAttribute() { }
-        public PXDecimalAttribute(int precision) { }
-    }
+    public class PXDecimalAttribute : PXEventSubscriberAttribute { }
 
     /// <summary>The default of a field: a constant, a BQL Search or Select, or a formula.</summary>
     public class PXDefaultAttribute : PXEventSubscriberAttribute
@@ -119,7 +112,6 @@ namespace PX.Data
         readonly object constant;
         readonly Type source;
 
-        public PXDefaultAttribute() { }
         public PXDefaultAttribute(object constant) { this.constant = constant; }
         public PXDefaultAttribute(TypeCode typeCode, string value) { constant = Convert.ChangeType(value, typeCode, System.Globalization.CultureInfo.InvariantCulture); }
         public PXDefaultAttribute(Type sourceType) { source = sourceType; }
@@ -139,7 +131,6 @@ namespace PX.Data
     public class PXUnboundDefaultAttribute : PXDefaultAttribute
     {
         public PXUnboundDefaultAttribute(TypeCode typeCode, string value) : base(typeCode, value) { }
-        public PXUnboundDefaultAttribute(object constant) : base(constant) { }
 
         internal override void RowSelecting(PXCache cache, object row)
         {

@@ -122,7 +122,6 @@ namespace PX.Data.BQL.Fluent
         public class View : PXSelectBase<TTable>
         {
             public View(PXGraph graph) : base(graph) { }
-            public static PXResultset<TTable> Select(PXGraph graph, params object[] pars) => SelectStatic(graph, typeof(View), pars);
         }
 
         public class Where<TCondition>
@@ -140,7 +139,6 @@ namespace PX.Data.BQL.Fluent
         public class View : PXSelectBase<TTable>
         {
             public View(PXGraph graph) : base(graph) { }
-            public static PXResultset<TTable> Select(PXGraph graph, params object[] pars) => SelectStatic(graph, typeof(View), pars);
         }
     }
 }

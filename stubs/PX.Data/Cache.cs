@@ -12,14 +12,12 @@ namespace PX.Data
 {
     public enum PXEntryStatus { Notchanged, Updated, Inserted, Deleted, InsertedDeleted, Held }
 
-    /// <summary>What the UI shows of a field: its value, whether it is visible and enabled, its error.</summary>
+    /// <summary>What the UI shows of a field: whether it is visible and enabled, its error.</summary>
     public class PXFieldState
     {
-        public object Value { get; internal set; }
         public bool Visible { get; internal set; }
         public bool Enabled { get; internal set; }
         public string Error { get; internal set; }
-        public PXErrorLevel ErrorLevel { get; internal set; }
     }
 
     internal class PXFieldDef
@@ -308,9 +306,7 @@ namespace PX.Data
 
         public bool RaiseExceptionHandling<TField>(object row, object newValue, Exception exception) where TField : IBqlField
         {
-            var state = UI(row, typeof(TField).Name);
-            state.Error = exception?.Message;
-            state.ErrorLevel = (exception as PXSetPropertyException)?.ErrorLevel ?? (exception == null ? PXErrorLevel.Undefined : PXErrorLevel.Error);
+            UI(row, typeof(TField).Name).Error = exception?.Message;
             return false;
         }
 
@@ -320,7 +316,7 @@ namespace PX.Data
         public PXFieldState GetStateExt<TField>(object row) where TField : IBqlField
         {
             var s = UI(row, typeof(TField).Name);
-            return new PXFieldState { Value = GetValueOf(row, typeof(TField).Name), Visible = s.Visible, Enabled = s.Enabled, Error = s.Error, ErrorLevel = s.ErrorLevel };
+            return new PXFieldState { Visible = s.Visible, Enabled = s.Enabled, Error = s.Error };
         }
 
         /// <summary>The host's part: the UI shows a row.</summary>

@@ -104,18 +104,14 @@ namespace PX.Data
     {
         [PXDBGuid(IsKey = true)]
         public virtual Guid? NoteID { get; set; }
-        public abstract class noteID : PX.Data.BQL.BqlGuid.Field<noteID> { }
 
         [PXDBGuid(IsKey = true)]
         public virtual Guid? FileID { get; set; }
-        public abstract class fileID : PX.Data.BQL.BqlGuid.Field<fileID> { }
     }
 
     /// <summary>The user's session: its business date.</summary>
     public class AccessInfo : PXBqlTable, IBqlTable
     {
-        [PXDate]
-        public virtual DateTime? BusinessDate { get; set; }
         public abstract class businessDate : PX.Data.BQL.BqlDateTime.Field<businessDate> { }
     }
 }

@@ -114,7 +114,7 @@ namespace PX.Data
         /// <summary>Runs the graph's handlers of an event; the typed arguments share one state.</summary>
         internal Events.Args Raise(string kind, PXCache cache, string field, object row, object oldRow = null, bool externalCall = false, object oldValue = null, object newValue = null)
         {
-            var state = new Events.Args { Cache = cache, RowObject = row, OldRowObject = oldRow, ExternalCall = externalCall, OldValue = oldValue, NewValue = newValue };
+            var state = new Events.Args { Cache = cache, RowObject = row, OldRowObject = oldRow, ExternalCall = externalCall, NewValue = newValue };
             foreach (var h in handlers.Where(h => h.Kind == kind && h.Table.IsAssignableFrom(cache.ItemType) &&
                                                    (field == null || string.Equals(h.Field, field, StringComparison.OrdinalIgnoreCase))).ToList())
             {
@@ -288,14 +288,13 @@ namespace PX.Data
             internal object RowObject, OldRowObject;
             public PXCache Cache { get; internal set; }
             public object NewValue { get; set; }
-            public object OldValue { get; internal set; }
             public bool ExternalCall { get; internal set; }
             public bool Cancel { get; set; }
 
             internal void CopyFrom(Args a)
             {
                 Cache = a.Cache; RowObject = a.RowObject; OldRowObject = a.OldRowObject;
-                NewValue = a.NewValue; OldValue = a.OldValue; ExternalCall = a.ExternalCall; Cancel = a.Cancel;
+                NewValue = a.NewValue; ExternalCall = a.ExternalCall; Cancel = a.Cancel;
             }
         }
 

@@ -13,9 +13,8 @@ namespace PX.Data
 
     public class PXSetPropertyException : PXException
     {
-        public PXSetPropertyException(IBqlTable item, string format, PXErrorLevel errorLevel) : base(format) { ErrorLevel = errorLevel; }
-        public PXSetPropertyException(IBqlTable item, string format, params object[] args) : base(format, args) { ErrorLevel = PXErrorLevel.Error; }
-        public PXErrorLevel ErrorLevel { get; }
+        public PXSetPropertyException(IBqlTable item, string format, PXErrorLevel errorLevel) : base(format) { }
+        public PXSetPropertyException(IBqlTable item, string format, params object[] args) : base(format, args) { }
     }
 
     public class PXOuterException : PXException
@@ -26,7 +25,7 @@ namespace PX.Data
 
     public class PXBaseRedirectException : PXException
     {
-        public enum WindowMode { Same, New, NewWindow, InlineWindow }
+        public enum WindowMode { New, NewWindow }
         public PXBaseRedirectException(string message) : base(message ?? "Redirect") { }
         public WindowMode Mode { get; set; }
     }
@@ -83,7 +82,6 @@ namespace PX.Data.ReferentialIntegrity.Attributes
 
         public class By<K1> { public static TTable FindBy(PXGraph graph, object k1) => Find(graph, new[] { typeof(K1) }, new[] { k1 }); }
         public class By<K1, K2> { public static TTable FindBy(PXGraph graph, object k1, object k2) => Find(graph, new[] { typeof(K1), typeof(K2) }, new[] { k1, k2 }); }
-        public class By<K1, K2, K3> { public static TTable FindBy(PXGraph graph, object k1, object k2, object k3) => Find(graph, new[] { typeof(K1), typeof(K2), typeof(K3) }, new[] { k1, k2, k3 }); }
         public class By<K1, K2, K3, K4> { public static TTable FindBy(PXGraph graph, object k1, object k2, object k3, object k4) => Find(graph, new[] { typeof(K1), typeof(K2), typeof(K3), typeof(K4) }, new[] { k1, k2, k3, k4 }); }
     }
 }

@@ -6,7 +6,7 @@ using System.Linq;
 
 namespace PX.Data
 {
-    public enum WebDialogResult { None, OK, Cancel, Yes, No }
+    public enum WebDialogResult { None, OK, Cancel }
 
     /// <summary>A view of a graph: its command, its cache and the answer of its dialog.</summary>
     public class PXView
@@ -78,7 +78,6 @@ namespace PX.Data
     public class PXSelectReadonly<T, TWhere> : PXSelectBase<T> where T : class, IBqlTable, new()
     {
         public PXSelectReadonly(PXGraph graph) : base(graph) { }
-        public static PXResultset<T> Select(PXGraph graph, params object[] pars) => SelectStatic(graph, typeof(PXSelectReadonly<T, TWhere>), pars);
     }
 
     /// <summary>A one-row view whose row is created on first use.</summary>

@@ -56,8 +56,6 @@ namespace PX.Objects.AR
         [PXBool]
         public virtual bool? Selected { get; set; }
 
-        [PXNote]
-        public virtual Guid? NoteID { get; set; }
     }
 
     /// <summary>An invoice, debit or credit memo.</summary>
@@ -90,7 +88,6 @@ namespace PX.Objects.AR
 
         public abstract class customerID : PX.Data.BQL.BqlInt.Field<customerID> { }
         public abstract class status : PX.Data.BQL.BqlString.Field<status> { }
-        public abstract class curyDocBal : PX.Data.BQL.BqlDecimal.Field<curyDocBal> { }
         public abstract class curyOrigDocAmt : PX.Data.BQL.BqlDecimal.Field<curyOrigDocAmt> { }
         public abstract class hold : PX.Data.BQL.BqlBool.Field<hold> { }
 
@@ -100,8 +97,6 @@ namespace PX.Objects.AR
         [PXDBString(10, IsUnicode = true)]
         public virtual string PaymentMethodID { get; set; }
 
-        [PXDBString(6)]
-        public virtual string AdjFinPeriodID { get; set; }
         public abstract class adjFinPeriodID : PX.Data.BQL.BqlString.Field<adjFinPeriodID> { }
     }
 
@@ -122,7 +117,6 @@ namespace PX.Objects.AR
 
         [PXDBString(3, IsKey = true, IsFixed = true)]
         public virtual string AdjdDocType { get; set; }
-        public abstract class adjdDocType : PX.Data.BQL.BqlString.Field<adjdDocType> { }
 
         [PXDBString(15, IsKey = true, IsUnicode = true)]
         public virtual string AdjdRefNbr { get; set; }
@@ -138,10 +132,6 @@ namespace PX.Objects.AR
 
         [PXDBString(10)]
         public virtual string WriteOffReasonCode { get; set; }
-
-        [PXDBBool]
-        [PXDefault(false)]
-        public virtual bool? Released { get; set; }
     }
 
     /// <summary>The receivables preferences (a single row).</summary>
@@ -198,9 +188,6 @@ namespace PX.Objects.AR
         [PXDBString(10, IsUnicode = true)]
         public virtual string PaymentMethodID { get; set; }
         public abstract class paymentMethodID : PX.Data.BQL.BqlString.Field<paymentMethodID> { }
-
-        [PXDBString(255)]
-        public virtual string Descr { get; set; }
     }
 
     /// <summary>Document status codes.</summary>
@@ -218,13 +205,11 @@ namespace PX.Objects.AR
     /// <summary>Document type codes.</summary>
     public class ARDocType
     {
-        public const string Invoice = "INV", DebitMemo = "DRM", CreditMemo = "CRM", Payment = "PMT", Prepayment = "PPM";
+        public const string Invoice = "INV", DebitMemo = "DRM", CreditMemo = "CRM";
 
         public class invoice : PX.Data.BQL.BqlString.Constant<invoice> { public invoice() : base(Invoice) { } }
         public class debitMemo : PX.Data.BQL.BqlString.Constant<debitMemo> { public debitMemo() : base(DebitMemo) { } }
         public class creditMemo : PX.Data.BQL.BqlString.Constant<creditMemo> { public creditMemo() : base(CreditMemo) { } }
-        public class payment : PX.Data.BQL.BqlString.Constant<payment> { public payment() : base(Payment) { } }
-        public class prepayment : PX.Data.BQL.BqlString.Constant<prepayment> { public prepayment() : base(Prepayment) { } }
     }
 
     /// <summary>The document types of the invoice screen.</summary>

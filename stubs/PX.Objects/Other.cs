@@ -10,9 +10,6 @@ namespace PX.Objects.GL
     [Serializable]
     public class Company : PXBqlTable, IBqlTable
     {
-        [PXDBIdentity(IsKey = true)]
-        public virtual int? CompanyID { get; set; }
-
         [PXDBString(5)]
         public virtual string BaseCuryID { get; set; }
         public abstract class baseCuryID : PX.Data.BQL.BqlString.Field<baseCuryID> { }
@@ -25,8 +22,6 @@ namespace PX.Objects.CM
     [Serializable]
     public class Currency : PXBqlTable, IBqlTable
     {
-        [PXDBString(5, IsKey = true)]
-        public virtual string CuryID { get; set; }
         public abstract class curyID : PX.Data.BQL.BqlString.Field<curyID> { }
     }
 }

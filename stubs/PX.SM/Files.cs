@@ -6,20 +6,18 @@ using PX.Data;
 
 namespace PX.SM
 {
-    /// <summary>An uploaded file: its identifier, name, comment and contents.</summary>
+    /// <summary>An uploaded file: its identifier, name and contents.</summary>
     public class FileInfo
     {
         public FileInfo(Guid uid, string name, string comment, byte[] data)
         {
             UID = uid;
             Name = name;
-            Comment = comment;
             BinData = data;
         }
 
         public Guid? UID { get; set; }
         public string Name { get; set; }
-        public string Comment { get; set; }
         public byte[] BinData { get; set; }
     }
 
@@ -29,7 +27,6 @@ namespace PX.SM
     {
         [PXDBGuid(IsKey = true)]
         public virtual Guid? FileID { get; set; }
-        public abstract class fileID : PX.Data.BQL.BqlGuid.Field<fileID> { }
 
         [PXDBString(255, IsUnicode = true)]
         public virtual string Name { get; set; }
@@ -41,8 +38,7 @@ namespace PX.SM
     /// <summary>What saving a file does when a file of that name exists.</summary>
     public enum FileExistsAction
     {
-        CreateVersion,
-        ThrowException
+        CreateVersion
     }
 
     /// <summary>The screen that stores files.</summary>
