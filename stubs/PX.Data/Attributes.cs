@@ -27,7 +27,7 @@ namespace PX.Data
         internal virtual void RowPersisting(PXCache cache, object row, bool inserted) { }
         internal virtual void FieldUpdating(PXCache cache, object row, ref object value) { }
         /// <summary>Raised for every field of the row that changed.</summary>
-        internal virtual void FieldUpdated(PXCache cache, object row, string field, object oldValue) { }
+        internal virtual void FieldUpdated(PXCache cache, object row, string field) { }
     }
 
     /// <summary>A field stored in the database.</summary>
@@ -210,7 +210,7 @@ namespace PX.Data
             if (!IsDefault) PXCache.SetValueOf(row, FieldName, BqlEngine.Evaluate(cache.Graph, formula, row));
         }
 
-        internal override void FieldUpdated(PXCache cache, object row, string field, object oldValue)
+        internal override void FieldUpdated(PXCache cache, object row, string field)
         {
             if (!BqlEngine.FieldsOf(formula).Any(f => f.DeclaringType.IsInstanceOfType(row) && string.Equals(f.Name, field, StringComparison.OrdinalIgnoreCase))) return;
             cache.SetValueRaise(row, FieldName, IsDefault ? cache.RaiseFieldDefaulting(row, FieldName) : BqlEngine.Evaluate(cache.Graph, formula, row));

@@ -228,7 +228,7 @@ namespace PX.Data
                 var old = f.Property.GetValue(e.Snapshot);
                 if (Equals(value, old) || value is byte[]) continue;
                 f.Property.SetValue(e.Snapshot, value);
-                RaiseFieldUpdated(e.Row, f.Name, old, externalCall);
+                RaiseFieldUpdated(e.Row, f.Name, externalCall);
             }
             if (e.Status == PXEntryStatus.Notchanged || e.Status == PXEntryStatus.Held) e.Status = PXEntryStatus.Updated;
             foreach (var a in Def.Attributes) a.RowUpdated(this, e.Row, oldRow);
@@ -254,10 +254,10 @@ namespace PX.Data
             return e.Row;
         }
 
-        internal void RaiseFieldUpdated(object row, string field, object oldValue, bool externalCall)
+        internal void RaiseFieldUpdated(object row, string field, bool externalCall)
         {
-            foreach (var a in Def.Attributes) a.FieldUpdated(this, row, field, oldValue);
-            Graph.Raise("FieldUpdated", this, field, row, null, externalCall, oldValue);
+            foreach (var a in Def.Attributes) a.FieldUpdated(this, row, field);
+            Graph.Raise("FieldUpdated", this, field, row, null, externalCall);
         }
 
         /// <summary>Sets a value and raises FieldUpdated, as formulas and roll-ups do.</summary>
@@ -268,7 +268,7 @@ namespace PX.Data
             SetValueOf(row, field, value);
             var e = Entries.FirstOrDefault(x => ReferenceEquals(x.Row, row));
             if (e != null) SetValueOf(e.Snapshot, field, GetValueOf(row, field));
-            if (!Equals(old, GetValueOf(row, field))) RaiseFieldUpdated(row, field, old, false);
+            if (!Equals(old, GetValueOf(row, field))) RaiseFieldUpdated(row, field, false);
         }
 
         public void SetValueExt<TField>(object row, object value) where TField : IBqlField => SetValueExt(row, typeof(TField).Name, value, false);
@@ -277,7 +277,7 @@ namespace PX.Data
         {
             var name = Def.Field(field).Name;
             foreach (var a in Def.Field(name).Attributes) a.FieldUpdating(this, row, ref value);
-            var verifying = Graph.Raise("FieldVerifying", this, name, row, null, externalCall, null, value);
+            var verifying = Graph.Raise("FieldVerifying", this, name, row, null, externalCall, value);
             if (verifying.Cancel) return false;
             SetValueRaise(row, name, verifying.NewValue);
             return true;

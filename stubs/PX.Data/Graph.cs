@@ -112,7 +112,7 @@ namespace PX.Data
         }
 
         /// <summary>Runs the graph's handlers of an event; the typed arguments share one state.</summary>
-        internal Events.Args Raise(string kind, PXCache cache, string field, object row, object oldRow = null, bool externalCall = false, object oldValue = null, object newValue = null)
+        internal Events.Args Raise(string kind, PXCache cache, string field, object row, object oldRow = null, bool externalCall = false, object newValue = null)
         {
             var state = new Events.Args { Cache = cache, RowObject = row, OldRowObject = oldRow, ExternalCall = externalCall, NewValue = newValue };
             foreach (var h in handlers.Where(h => h.Kind == kind && h.Table.IsAssignableFrom(cache.ItemType) &&

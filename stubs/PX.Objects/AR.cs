@@ -55,7 +55,6 @@ namespace PX.Objects.AR
         /// <summary>Unbound selection mark of a processing grid.</summary>
         [PXBool]
         public virtual bool? Selected { get; set; }
-
     }
 
     /// <summary>An invoice, debit or credit memo.</summary>

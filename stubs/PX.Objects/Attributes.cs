@@ -92,7 +92,7 @@ namespace PX.Objects.CM
         readonly Type baseField;
         public PXDBCurrencyAttribute(Type curyInfoID, Type baseField) { this.baseField = baseField; }
         internal override void RowInserted(PXCache cache, object row) => PXCurrencyAttribute.Follow(row, FieldName, baseField);
-        internal override void FieldUpdated(PXCache cache, object row, string field, object oldValue)
+        internal override void FieldUpdated(PXCache cache, object row, string field)
         {
             if (field == FieldName) PXCurrencyAttribute.Follow(row, FieldName, baseField);
         }
@@ -103,7 +103,7 @@ namespace PX.Objects.CM
         readonly Type baseField;
         public PXCurrencyAttribute(Type curyInfoID, Type baseField) { this.baseField = baseField; }
         internal override void RowInserted(PXCache cache, object row) => Follow(row, FieldName, baseField);
-        internal override void FieldUpdated(PXCache cache, object row, string field, object oldValue)
+        internal override void FieldUpdated(PXCache cache, object row, string field)
         {
             if (field == FieldName) Follow(row, FieldName, baseField);
         }
