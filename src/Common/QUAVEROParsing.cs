@@ -24,8 +24,8 @@ namespace Alvinix.LB.Common
 
         /// <summary>
         /// Each match captures one field in group 1, either a quoted value without its quotes or an
-        /// unquoted run up to the next delimiter. The delimiter is pasted in as raw regex text, so
-        /// a delimiter with regex meaning changes the pattern.
+        /// unquoted run up to the next delimiter. The delimiter is pasted in escaped, so a delimiter
+        /// with regex meaning, such as a pipe, is read as itself.
         /// </summary>
         private const String regExExpression = "(?:\"(?<1>.*?)\"(?:<delimiter>|$))|(?:(?<1>[^<delimiter>\"][^<delimiter>]*)(?:<delimiter>|$))";
 
@@ -146,7 +146,7 @@ namespace Alvinix.LB.Common
         )
         {
             init(schema, schemaRecCode, schemaField, schemaAction);
-            Line = line;
+            parse(line);
         }
 
         public void parse(String line)
@@ -173,7 +173,7 @@ namespace Alvinix.LB.Common
             {
                 
                 // In delimited files the record type is taken as the first field of the line.
-                string reg = regExExpression.Replace("<delimiter>", Schema.Delimiter);
+                string reg = regExExpression.Replace("<delimiter>", Regex.Escape(Schema.Delimiter));
 
                 var match = Regex.Match(Line, reg);
 
@@ -192,8 +192,8 @@ namespace Alvinix.LB.Common
                 if (Schema.Length != 0)
                 {
                     // StartPos is 1-based; for example start 1 and length 2 need at least 2
-                    // characters, although this check asks for 3.
-                    if(Schema.StartPos + Schema.Length <= Line.Length)
+                    // characters.
+                    if(Schema.StartPos + Schema.Length - 1 <= Line.Length)
                     {
                         RecType = Line.Substring((int) Schema.StartPos - 1, (int) Schema.Length);
                     }
@@ -253,15 +253,21 @@ namespace Alvinix.LB.Common
 
         /// <summary>
         /// Returns the fields in line order and adds an empty string wherever two delimiters sit
-        /// side by side or the line ends with a delimiter. A zero-length line throws from
+        /// side by side or the line starts or ends with a delimiter. A zero-length line throws from
         /// Substring.
         /// </summary>
         internal String[] Split(String line, string delimiter)
         {
-            string reg = regExExpression.Replace("<delimiter>", delimiter);
+            string reg = regExExpression.Replace("<delimiter>", Regex.Escape(delimiter));
 
             //handle trailing delimiter
             List<String> result = new List<String>();
+
+            // The regex does not match an empty field before the first delimiter either.
+            for (int pos = 0; pos < line.Length && line.Substring(pos, 1) == delimiter; pos++)
+            {
+                result.Add("");
+            }
 
             for (Match x = Regex.Match(line, reg); x.Success; x = x.NextMatch())
             {

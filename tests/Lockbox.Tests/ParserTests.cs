@@ -50,6 +50,8 @@ namespace Alvinix.LB.Tests
             var parser = Parser();
 
             Assert.Equal(new[] { "a", "b,c", "", "", "d", "" }, parser.Split("a,\"b,c\",,,d,", ","));
+            Assert.Equal(new[] { "", "", "a", "" }, parser.Split(",,a,", ","));
+            Assert.Equal(new[] { "a", "", "b" }, parser.Split("a||b", "|"));
         }
 
         [Fact]
@@ -59,10 +61,16 @@ namespace Alvinix.LB.Tests
             positional.parse("X65REST");
             Assert.Equal("65", positional.RecType);
 
-            var delimited = Parser(new QUAVEROSchema { LayoutType = "D", StartPos = 1, Delimiter = "," });
-            delimited.parse("5,abc,def");
+            var delimited = Parser(new QUAVEROSchema { LayoutType = "D", StartPos = 1, Delimiter = "|" });
+            delimited.parse("5|abc|def");
             Assert.Equal("5", delimited.RecType);
             Assert.Equal(new[] { "5", "abc", "def" }, delimited.Fields);
+
+            // The overload that takes the schema lists parses the line as well.
+            delimited.parse(new QUAVEROSchema { LayoutType = "D", StartPos = 1, Delimiter = "," }, new List<QUAVEROSchemaRecType>(),
+                new List<QUAVEROSchemaField>(), new List<QUAVEROSchemaAction>(), "6,x");
+            Assert.Equal("6", delimited.RecType);
+            Assert.Equal(new[] { "6", "x" }, delimited.Fields);
 
             var noRecTypeColumn = Parser(new QUAVEROSchema { LayoutType = "P", StartPos = 0, Length = 1 }, Field("0", 1, 1, 3));
             noRecTypeColumn.parse("ABCDEF");

@@ -103,7 +103,7 @@ namespace Alvinix.LB.Tests
         [InlineData("6CHK00100015000ACME CORP INV1001 0001XX00", "File Format Error: Parser: Error Converting Number = Line #: 2  Field #: 5  Value: 0001XX00")]
         [InlineData("90009999900", "Action: Verification Test Failed - Line#: 2   Accumulator#: 1 = 0 Field#: 2 = 999.99")]
         [InlineData("900000000XX", "Action: File Format Error: Parser: Error Converting Number = Line #: 2  Field#: 3  Value: XX")]
-        [InlineData("7", "Parser: RecType not found - Line#: 2")]
+        [InlineData("", "Parser: RecType not found - Line#: 2")]
         public void A_bad_line_fails_the_upload_with_its_line_number_and_saves_nothing(string badLine, string message)
         {
             Setup(PositionalSchema());
