@@ -737,7 +737,7 @@ namespace Alvinix.LB
         /* Cache Primary Key */
         public class PK : PrimaryKeyOf<QUAVEROPaymentLine>.By<refNbr, lineNbr>
         {
-            public static QUAVEROPaymentLine Find(PXGraph graph, string refNbr, string lineNbr) => FindBy(graph, refNbr, lineNbr);
+            public static QUAVEROPaymentLine Find(PXGraph graph, string refNbr, int? lineNbr) => FindBy(graph, refNbr, lineNbr);
         }
     }
 }
