@@ -631,9 +631,10 @@ namespace Alvinix.LB
     #region Public Method
 
     /// <summary>
-    /// Checks that have a batch are counted once per BatchItemID using the highest check amount in
-    /// the group, because every invoice line of a check repeats the check amount. For example,
-    /// lines 500, 500 and 300 in one item give 500. Lines without a batch are summed one by one.
+    /// Checks that have a batch are counted once per BatchID and BatchItemID using the highest check
+    /// amount in the group, because every invoice line of a check repeats the check amount. For
+    /// example, lines 500, 500 and 300 in one item give 500. Lines without a batch are summed one
+    /// by one.
     /// </summary>
     public virtual decimal CalculateCheckTotalAmt(QUAVEROPayment quaveRoPaymentLineRow)
     {
@@ -648,7 +649,7 @@ namespace Alvinix.LB
       {
         var matchedRows = lPaymentToProcessGroup.
           Where(row => row.BatchID != null)
-          .GroupBy(row => row.BatchItemID, row => row.CheckAmount, (batchItem, checkAmt) => new { BatchNbr = batchItem, Max = checkAmt.Max() });
+          .GroupBy(row => new { row.BatchID, row.BatchItemID }, row => row.CheckAmount, (batchItem, checkAmt) => new { BatchNbr = batchItem, Max = checkAmt.Max() });
 
         foreach (var rowBatch in matchedRows)
         {
@@ -721,6 +722,8 @@ namespace Alvinix.LB
               {
                 cleanedInvoiceNbr = GetInvoiceWithPrefix(lockRow.InvoiceNbr, QUAVEROConstants.InvoicePrefix1);
                 resultRow = SearchForInvoiceDocument(cleanedInvoiceNbr, customerID);
+                if (resultRow != null)
+                  UpdatePaymentLineWithNewInvoiceNbr(cache, lockRow, cleanedInvoiceNbr);
               } else
               {
                 UpdatePaymentLineWithNewInvoiceNbr(cache, lockRow, cleanedInvoiceNbr);
@@ -774,6 +777,8 @@ namespace Alvinix.LB
               {
                 cleanedInvoiceNbr = GetInvoiceWithPrefix(lockRow.InvoiceNbr, QUAVEROConstants.InvoicePrefix1);
                 resultRow = SearchForInvoiceDocument(cleanedInvoiceNbr, customerID);
+                if (resultRow != null)
+                  UpdatePaymentLineWithNewInvoiceNbr(cache, lockRow, cleanedInvoiceNbr);
               } else
               {
                 UpdatePaymentLineWithNewInvoiceNbr(cache, lockRow, cleanedInvoiceNbr);
@@ -1075,8 +1080,9 @@ namespace Alvinix.LB
     public virtual void CreateUpdatePaymentApplication(IEnumerable<QUAVEROPaymentLine> lPaymentApplication)
     {
       // Payment applications are grouped by CheckLink, so all lines linked together in one match
-      // become one payment. A line flagged here with a null CheckLink throws on Trim.
-      foreach (var chekGroup in lPaymentApplication.GroupBy(e => e.CheckLink.Trim()))
+      // become one payment. A line flagged here with no CheckLink has nothing to apply and is left
+      // unprocessed.
+      foreach (var chekGroup in lPaymentApplication.Where(e => e.CheckLink != null).GroupBy(e => e.CheckLink.Trim()))
       {
         try
         {
@@ -1265,7 +1271,7 @@ namespace Alvinix.LB
             if (lInvoicesMatched != null)
             {
               //Payment has many invoices
-              foreach (QUAVEROPaymentInvoice invoice in lInvoicesMatched.Where(e => e.CheckLink?.Trim() == quaveRoPaymentLineRow.CheckLink?.Trim() && Math.Abs((decimal)e.PayAmount) >= 0))
+              foreach (QUAVEROPaymentInvoice invoice in lInvoicesMatched.Where(e => e.CheckLink?.Trim() == quaveRoPaymentLineRow.CheckLink?.Trim() && Math.Abs((decimal)e.PayAmount) > 0))
               {
                 ARAdjust adj = (ARAdjust)pe.Adjustments.Cache.CreateInstance();
                 adj.AdjdDocType = invoice.DocType;
@@ -1327,11 +1333,11 @@ namespace Alvinix.LB
     /// </summary>
     public virtual bool IsInvoiceAlreadyPaid(string invoiceRefNbr)
     {
-      // Finds payments in balanced, on-hold or open status that have an application to this
-      // invoice reference. The invoice counts as already paid only when at least one such payment
-      // is not balanced; only balanced ones, or none, give false.
+      // Finds payments in balanced, on-hold or open status that have an unreleased application to
+      // this invoice reference. The invoice counts as already paid only when at least one such
+      // payment is not balanced; only balanced ones, or none, give false.
       PXResultset<ARPayment> Sels = PXSelectJoin<ARPayment,
-        InnerJoin<ARAdjust, On<ARPayment.refNbr, Equal<ARAdjust.adjgRefNbr>, And<ARAdjust.adjdRefNbr, Equal<Required<ARAdjust.adjdRefNbr>>>>>,
+        InnerJoin<ARAdjust, On<ARPayment.refNbr, Equal<ARAdjust.adjgRefNbr>, And<ARAdjust.adjdRefNbr, Equal<Required<ARAdjust.adjdRefNbr>>, And<ARAdjust.released, Equal<False>>>>>,
         Where<ARPayment.status, Equal<ARDocStatus.balanced>, Or<ARPayment.status, Equal<ARDocStatus.hold>, Or<ARPayment.status, Equal<ARDocStatus.open>>>>>
         .Select(this, invoiceRefNbr);
 
@@ -1564,7 +1570,7 @@ namespace Alvinix.LB
           if (decimal.TryParse(BAIFile.RemittanceAmt, out tempDecimal))
             row.CuryCheckAmount = (tempDecimal / 100);
 
-          if (DateTime.TryParse(BAIFile.DepositDate, out tempDateTime))
+          if (DateTime.TryParseExact(BAIFile.DepositDate, "yyMMdd", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out tempDateTime))
             row.PaymentDate = tempDateTime;
 
           // Short detail records carry only an invoice number, taken from position 11 to the end,
@@ -1573,7 +1579,7 @@ namespace Alvinix.LB
           {
             row.InvoiceNbr = line.Substring(11, 10).Trim();
 
-            if (decimal.TryParse(line.Substring(21, 11).Trim(), out tempDecimal))
+            if (decimal.TryParse(line.Substring(21, Math.Min(11, line.Length - 21)).Trim(), out tempDecimal))
               row.CuryInvoiceAmount = (tempDecimal / 100);
           } else
           {

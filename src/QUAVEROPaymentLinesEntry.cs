@@ -128,8 +128,8 @@ namespace Alvinix.LB
         {
             if (IsImport)
             {
-                // The text is lower-cased before the lookup, and a null description throws here.
-                Customer customerrecord = PXSelect<Customer, Where<Customer.acctCD, Equal<Required<Customer.acctCD>>>>.Select(this, e.Row.CustomerFileDescription.ToLower());
+                // The text is lower-cased before the lookup; a null description finds no customer.
+                Customer customerrecord = PXSelect<Customer, Where<Customer.acctCD, Equal<Required<Customer.acctCD>>>>.Select(this, e.Row.CustomerFileDescription?.ToLower());
 
                 // Try user entered string as AcctCD
                 if (customerrecord != null)
@@ -141,7 +141,7 @@ namespace Alvinix.LB
                 else
                 {
                     // Try user entered string as AcctName
-                    customerrecord = PXSelect<Customer, Where<Customer.acctName, Equal<Required<Customer.acctName>>>>.Select(this, e.Row.CustomerFileDescription.ToLower());
+                    customerrecord = PXSelect<Customer, Where<Customer.acctName, Equal<Required<Customer.acctName>>>>.Select(this, e.Row.CustomerFileDescription?.ToLower());
 
                     // Account name is tried only when no account code matched; if neither matches,
                     // CustomerID is left unchanged.

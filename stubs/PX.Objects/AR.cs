@@ -131,6 +131,11 @@ namespace PX.Objects.AR
 
         [PXDBString(10)]
         public virtual string WriteOffReasonCode { get; set; }
+
+        [PXDBBool]
+        [PXDefault(false)]
+        public virtual bool? Released { get; set; }
+        public abstract class released : PX.Data.BQL.BqlBool.Field<released> { }
     }
 
     /// <summary>The receivables preferences (a single row).</summary>

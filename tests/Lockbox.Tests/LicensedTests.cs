@@ -89,9 +89,13 @@ namespace Alvinix.LB.Tests
             Invoice("INV-9", beta, 75m);
             Invoice("INV-7", beta, 50m);
             Invoice("INV-8", beta, 60m);
+            Invoice("INV-6", beta, 40m);
             var pending = PXGraph.CreateInstance<ARPaymentEntry>();
             pending.Document.Insert(new ARPayment { DocType = "PMT", CustomerID = beta, Status = "H" });
             pending.Adjustments.Insert(new ARAdjust { AdjdDocType = "INV", AdjdRefNbr = "INV-7" });
+            pending.Actions.PressSave();
+            pending.Document.Insert(new ARPayment { DocType = "PMT", CustomerID = beta, Status = "N" });
+            pending.Adjustments.Insert(new ARAdjust { AdjdDocType = "INV", AdjdRefNbr = "INV-6", Released = true });
             pending.Actions.PressSave();
             var graph = Licensed(Payment(
                 new QUAVEROPaymentLine { CheckNbr = "C1", CustomerID = acme, InvoiceNbr = "INV1234", CuryInvoiceAmount = 100m, CuryCheckAmount = 600m },
@@ -99,14 +103,16 @@ namespace Alvinix.LB.Tests
                 new QUAVEROPaymentLine { CheckNbr = "C1", CustomerID = acme, InvoiceNbr = "1236", CuryInvoiceAmount = 300m, CuryCheckAmount = 600m },
                 new QUAVEROPaymentLine { CheckNbr = "C1", CustomerID = beta, InvoiceNbr = "INV-8", CuryInvoiceAmount = 60m, CuryCheckAmount = 600m },
                 new QUAVEROPaymentLine { CheckNbr = "C2", CustomerID = beta, CuryInvoiceAmount = 75m, CuryCheckAmount = 75m },
-                new QUAVEROPaymentLine { CheckNbr = "C3", CustomerID = beta, InvoiceNbr = "INV-7", CuryInvoiceAmount = 50m, CuryCheckAmount = 50m }));
+                new QUAVEROPaymentLine { CheckNbr = "C3", CustomerID = beta, InvoiceNbr = "INV-7", CuryInvoiceAmount = 50m, CuryCheckAmount = 50m },
+                new QUAVEROPaymentLine { CheckNbr = "C4", CustomerID = beta, InvoiceNbr = "INV-6", CuryInvoiceAmount = 40m, CuryCheckAmount = 40m }));
 
             graph.autoMatchInvoices.Press();
 
-            Assert.Equal(new[] { ("INV-1234", "0001", true, "A", 100m, 0m), ("001235", "0001", true, "A", 200m, 0m), ("1236", "0001", true, "A", 300m, 0m),
-                                 ("INV-8", "0001", false, "X", 0m, 60m), ("INV-9", "0002", true, "A", 75m, 0m), ("INV-7", null, false, "X", 0m, 50m) },
+            Assert.Equal(new[] { ("INV-1234", "0001", true, "A", 100m, 0m), ("001235", "0001", true, "A", 200m, 0m), ("IN-1236", "0001", true, "A", 300m, 0m),
+                                 ("INV-8", "0001", false, "X", 0m, 60m), ("INV-9", "0002", true, "A", 75m, 0m), ("INV-7", null, false, "X", 0m, 50m),
+                                 ("INV-6", "0003", true, "A", 40m, 0m) },
                 Lines(graph).Select(l => (l.InvoiceNbr, l.CheckLink, l.Matched.Value, l.MatchType, l.CuryAppliedAmount.Value, l.CuryUnappliedAmount.Value)));
-            Assert.Equal(new[] { ("INV-1234", "0001", 100m, 0m), ("001235", "0001", 200m, 0m), ("IN-1236", "0001", 300m, 0m), ("INV-9", "0002", 75m, 0m) },
+            Assert.Equal(new[] { ("INV-1234", "0001", 100m, 0m), ("001235", "0001", 200m, 0m), ("IN-1236", "0001", 300m, 0m), ("INV-9", "0002", 75m, 0m), ("INV-6", "0003", 40m, 0m) },
                 Invoices(graph).Select(i => (i.ARRefNbr, i.CheckLink, i.PayAmount.Value, i.DocBal.Value)));
             Assert.All(Invoices(graph), i => Assert.True(i.Matched == true && i.Selected == false));
         }
@@ -178,7 +184,8 @@ namespace Alvinix.LB.Tests
             existing.Actions.PressSave();
             var graph = Licensed(Payment(
                 new QUAVEROPaymentLine { CheckNbr = "C4", CustomerID = acme, CustomerFileDescription = "ACME CORP", CuryCheckAmount = 60m, CuryInvoiceAmount = 60m, InvoiceNbr = "INV-2" },
-                new QUAVEROPaymentLine { CheckNbr = "C5", CustomerID = beta, CustomerFileDescription = "Beta Supplies", CuryCheckAmount = 10m, CuryInvoiceAmount = 10m, CreatePayment = true }));
+                new QUAVEROPaymentLine { CheckNbr = "C5", CustomerID = beta, CustomerFileDescription = "Beta Supplies", CuryCheckAmount = 10m, CuryInvoiceAmount = 10m, CreatePayment = true },
+                new QUAVEROPaymentLine { CheckNbr = "C6", CustomerID = beta, CuryCheckAmount = 5m, CuryInvoiceAmount = 5m, CreatePaymentApp = true }));
             var line = (QUAVEROPaymentLine)graph.PaymentLines.Cache.UpdateFromUI<QUAVEROPaymentLine.paymentDocType>(Lines(graph)[0], "PMT");
             graph.PaymentLines.Cache.UpdateFromUI<QUAVEROPaymentLine.paymentRefNbr>(line, "OLD1");
             graph.InvoiceMatched.Insert(new QUAVEROPaymentInvoice { DocType = "INV", ARRefNbr = "INV-2", DocBal = 60m });
@@ -193,7 +200,7 @@ namespace Alvinix.LB.Tests
             Assert.Equal(("OLD1", 60m), (updated.RefNbr, updated.CuryOrigDocAmt.Value));
             var application = Assert.Single(PXSelect<ARAdjust>.Select(new PXGraph()).RowCast<ARAdjust>());
             Assert.Equal(("OLD1", "INV-2", 60m), (application.AdjgRefNbr, application.AdjdRefNbr, application.CuryAdjgAmt.Value));
-            Assert.Equal(new bool?[] { true, false }, PXSelect<QUAVEROPaymentLine>.Select(new PXGraph()).RowCast<QUAVEROPaymentLine>().Select(l => l.PaymentProcessed));
+            Assert.Equal(new bool?[] { true, false, false }, PXSelect<QUAVEROPaymentLine>.Select(new PXGraph()).RowCast<QUAVEROPaymentLine>().Select(l => l.PaymentProcessed));
             Assert.Equal("O", ((QUAVEROPayment)PXSelect<QUAVEROPayment>.Select(new PXGraph())).Status);
         }
 
@@ -222,6 +229,7 @@ namespace Alvinix.LB.Tests
             cache.UpdateFromUI<QUAVEROPaymentLineImport.customerFileDescription>(byCode, "acme");
             var byName = graph.PaymentLineImportRecords.Insert(new QUAVEROPaymentLineImport { CheckNbr = "C2", CheckAmount = 50m, InvoiceAmount = 50m });
             cache.UpdateFromUI<QUAVEROPaymentLineImport.customerFileDescription>(byName, "beta supplies");
+            cache.UpdateFromUI<QUAVEROPaymentLineImport.customerFileDescription>(byName, null); // an empty column keeps the customer
             graph.Actions.PressSave();
             Assert.Equal(new int?[] { acme, beta }, graph.PaymentLineImportRecords.Select().RowCast<QUAVEROPaymentLineImport>().Select(l => l.CustomerID));
 

@@ -230,15 +230,16 @@ namespace Alvinix.LB.Tests
             var graph = Payment(
                 new QUAVEROPaymentLine { CheckNbr = "A", BatchID = "B1", BatchItemID = "1", CuryCheckAmount = 500m, CuryInvoiceAmount = 300m, CreatePayment = true },
                 new QUAVEROPaymentLine { CheckNbr = "A", BatchID = "B1", BatchItemID = "1", CuryCheckAmount = 500m, CuryInvoiceAmount = 200m, CuryAppliedAmount = 200m },
+                new QUAVEROPaymentLine { CheckNbr = "D", BatchID = "B2", BatchItemID = "1", CuryCheckAmount = 60m, CuryInvoiceAmount = 60m },
                 new QUAVEROPaymentLine { CheckNbr = "C", CuryCheckAmount = 40m, CuryInvoiceAmount = 40m, CreatePrePayment = true });
             var payment = graph.PaymentRecords.Current;
 
-            Assert.Equal((540m, 540m, 340m, 200m, 200m, 540m),
+            Assert.Equal((600m, 600m, 340m, 200m, 200m, 540m),
                 (payment.CuryTotal.Value, payment.CuryCheckTotalAmount.Value, payment.CuryPaymentCreateAmount.Value, payment.CuryAppliedAmount.Value,
                  payment.CuryAppPaymentCreateAmount.Value, payment.CuryPaymentAndApplicationAmount.Value));
             graph.Actions.PressSave();
             payment = PXSelect<QUAVEROPayment>.Select(new PXGraph());
-            Assert.Equal((540m, 340m, 200m, 200m, 540m),
+            Assert.Equal((600m, 340m, 200m, 200m, 540m),
                 (payment.Total.Value, payment.PaymentCreateAmount.Value, payment.AppliedAmount.Value, payment.AppPaymentCreateAmount.Value, payment.PaymentAndApplicationAmount.Value));
             payment = graph.PaymentRecords.Current;
 
@@ -246,7 +247,7 @@ namespace Alvinix.LB.Tests
             graph.PaymentLines.Cache.UpdateFromUI<QUAVEROPaymentLine.createPayment>(line, false);
             Assert.Equal((40m, 240m), (payment.CuryPaymentCreateAmount.Value, payment.CuryPaymentAndApplicationAmount.Value));
             graph.PaymentLines.Cache.Delete(graph.PaymentLines.Select().RowCast<QUAVEROPaymentLine>().Last());
-            Assert.Equal(500m, payment.CuryTotal.Value);
+            Assert.Equal(560m, payment.CuryTotal.Value);
         }
 
         [Fact]
