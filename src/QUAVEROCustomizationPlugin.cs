@@ -52,7 +52,7 @@ namespace Alvinix.LB
                 // persisted together.
                 graph.Actions.PressSave();
 
-                WriteLog($"Default Lockbox Numbering Sequence Inserted");
+                WriteLog(QUAVEROMessages.QUAVEROCustomizationMessages.SEQUENCE_INSERTED);
             }
         }
     }

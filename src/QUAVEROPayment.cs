@@ -19,7 +19,7 @@ namespace Alvinix.LB
 	/// column, not part of the key.
 	/// </summary>
 	[Serializable]
-	[PXCacheName("QUAVEROPayment")]
+	[PXCacheName(QUAVEROMessages.QUAVEROCacheName.CWLBPAYMENT)]
 	[PXPrimaryGraph(typeof(QUAVEROPaymentEntry))]
 	public class QUAVEROPayment : PXBqlTable, IBqlTable
 	{

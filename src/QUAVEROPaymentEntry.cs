@@ -35,17 +35,17 @@ namespace Alvinix.LB
     #region Selects
 
     public PXFilter<QUAVEROLicense> License;
-    [PXViewName("Payment")]
+    [PXViewName(QUAVEROMessages.QUAVEROFriendlyViewName.CWLBPAYMENT)]
     public PXSelect<QUAVEROPayment> PaymentRecords;
 
     [PXFilterable]
-    [PXViewName("Payment Lines")]
+    [PXViewName(QUAVEROMessages.QUAVEROFriendlyViewName.CWLBPAYMENT_LINES)]
     public FbqlSelect<SelectFromBase<QUAVEROPaymentLine, TypeArrayOf<IFbqlJoin>.Empty>.
       Where<QUAVEROPaymentLine.refNbr.IsEqual<QUAVEROPayment.refNbr.FromCurrent>>.
       Order<By<QUAVEROPaymentLine.lineNbr.Asc>>, QUAVEROPaymentLine>.View PaymentLines;
 
     [PXFilterable]
-    [PXViewName("Invoice Matched")]
+    [PXViewName(QUAVEROMessages.QUAVEROFriendlyViewName.CWLBINVOICE_MATCHED)]
     public FbqlSelect<SelectFromBase<QUAVEROPaymentInvoice, TypeArrayOf<IFbqlJoin>.Empty>.
       Where<QUAVEROPaymentInvoice.refNbr.IsEqual<QUAVEROPayment.refNbr.FromCurrent>>, QUAVEROPaymentInvoice>.View InvoiceMatched;
 
@@ -420,7 +420,7 @@ namespace Alvinix.LB
                 }
                 catch (Exception e)
                 {
-                  throw new PXException(PXMessages.LocalizeFormat("{0} - Line#: {1}",e.Message, accum[0]));
+                  throw new PXException(PXMessages.LocalizeFormat(QUAVEROMessages.QUAVEROError.PARSE_ERROR, e.Message, accum[0]));
                 }
 
                 for (int i = 0; i < parser.Fields.Count(); i++)
@@ -429,7 +429,7 @@ namespace Alvinix.LB
                   // truncated, so a schema change that drops a field makes older files fail here.
                   if (i >= parser.SchemaField.Count)
                   {
-                    throw new PXException(PXMessages.LocalizeFormat("File Format Error: Extra field(s) in file - Line#: {0}  Field #: {1}   Value: {2}", accum[0], i, parser.Fields[i]));
+                    throw new PXException(PXMessages.LocalizeFormat(QUAVEROMessages.QUAVEROError.PARSE_ERROR_EXTRAFIELDS, accum[0], i, parser.Fields[i]));
                   }
                   else if (parser.SchemaField[i].Mapping != null)
                   {
@@ -437,15 +437,15 @@ namespace Alvinix.LB
                     {
                       case "N":
                         try { nGraph.PaymentLines.Cache.SetValue(row, parser.SchemaField[i].Mapping, parser.GetNumberValue((int)parser.SchemaField[i].FieldId)); }
-                        catch (Exception e) { throw new PXException(PXMessages.LocalizeFormat("File Format Error: {0} = Line #: {1}  Field #: {2}  Value: {3}", e.Message, accum[0], i, parser.Fields[i])); }
+                        catch (Exception e) { throw new PXException(PXMessages.LocalizeFormat(QUAVEROMessages.QUAVEROError.PARSE_ERROR_FIELDFORMAT, e.Message, accum[0], i, parser.Fields[i])); }
                         break;
                       case "D":
                         try { nGraph.PaymentLines.Cache.SetValue(row, parser.SchemaField[i].Mapping, parser.GetDateValue((int)parser.SchemaField[i].FieldId)); }
-                        catch (Exception e) { throw new PXException(PXMessages.LocalizeFormat("File Format Error: {0} = Line #: {1}  Field #: {2}  Value: {3}", e.Message, accum[0], i, parser.Fields[i])); }
+                        catch (Exception e) { throw new PXException(PXMessages.LocalizeFormat(QUAVEROMessages.QUAVEROError.PARSE_ERROR_FIELDFORMAT, e.Message, accum[0], i, parser.Fields[i])); }
                         break;
                       case "S":
                         try { nGraph.PaymentLines.Cache.SetValue(row, parser.SchemaField[i].Mapping, parser.Fields[i].Trim()); }
-                        catch (Exception e) { throw new PXException(PXMessages.LocalizeFormat("File Format Error: {0} = Line #: {1}  Field #: {2}  Value: {3}", e.Message, accum[0], i, parser.Fields[i])); }
+                        catch (Exception e) { throw new PXException(PXMessages.LocalizeFormat(QUAVEROMessages.QUAVEROError.PARSE_ERROR_FIELDFORMAT, e.Message, accum[0], i, parser.Fields[i])); }
                         break;
                       default:
                         break;
@@ -481,17 +481,17 @@ namespace Alvinix.LB
 
                     case "A":
                       try { accum[(int)action.AccumId] += parser.GetNumberValue((int)action.FieldID); }
-                      catch (Exception e) { throw new PXException(PXMessages.LocalizeFormat("Action: File Format Error: {0} = Line #: {1}  Field#: {2}  Value: {3}", e.Message, accum[0], action.FieldID, parser.Fields[(int)action.FieldID - 1])); }
+                      catch (Exception e) { throw new PXException(PXMessages.LocalizeFormat(QUAVEROMessages.QUAVEROError.PARSE_ERROR_ACTIONFILEFMT, e.Message, accum[0], action.FieldID, parser.Fields[(int)action.FieldID - 1])); }
                       break;
 
                     case "T":
                       decimal Field = 0;
                       try { Field = parser.GetNumberValue((int)action.FieldID); }
-                      catch (Exception e) { throw new PXException(PXMessages.LocalizeFormat("Action: File Format Error: {0} = Line #: {1}  Field#: {2}  Value: {3}", e.Message, accum[0], action.FieldID, parser.Fields[(int)action.FieldID - 1])); }
+                      catch (Exception e) { throw new PXException(PXMessages.LocalizeFormat(QUAVEROMessages.QUAVEROError.PARSE_ERROR_ACTIONFILEFMT, e.Message, accum[0], action.FieldID, parser.Fields[(int)action.FieldID - 1])); }
 
                       if (accum[(int)action.AccumId] != Field)
                       {
-                        throw new PXException(PXMessages.LocalizeFormat("Action: Verification Test Failed - Line#: {0}   Accumulator#: {1} = {2} Field#: {3} = {4}", accum[0], action.AccumId, accum[(int)action.AccumId], action.FieldID, Field));
+                        throw new PXException(PXMessages.LocalizeFormat(QUAVEROMessages.QUAVEROError.PARSE_ERROR_ACTIONFAILED, accum[0], action.AccumId, accum[(int)action.AccumId], action.FieldID, Field));
                       }
                       break;
                   }
@@ -527,7 +527,7 @@ namespace Alvinix.LB
                   }
                   catch
                   {
-                    throw new PXException(PXMessages.LocalizeFormat("File Upload Error: Inserting Line Failed = Line #: {0}", accum[0]));
+                    throw new PXException(PXMessages.LocalizeFormat(QUAVEROMessages.QUAVEROError.PARSE_ERROR_LINEINSERT, accum[0]));
                   }
                 }
               }
@@ -1322,7 +1322,7 @@ namespace Alvinix.LB
         exceptionMessage += err;
       }
 
-      return PXMessages.LocalizeFormat("There was an error creating a Payment for customer {0}. {1}", customerName, exceptionMessage);
+      return PXMessages.LocalizeFormat(QUAVEROMessages.QUAVEROError.ERROR_CREATING_PAYMENT_FOR_CUSTOMER, customerName, exceptionMessage);
     }
     #endregion
 
@@ -1898,7 +1898,7 @@ namespace Alvinix.LB
       {
         if ((bool?)e.NewValue == true)
         {
-          e.Cache.RaiseExceptionHandling<ARInvoice.refNbr>(e.Row, e.Row.RefNbr, new PXSetPropertyException(e.Row, "Invoice already used on this Lockbox Document.", PXErrorLevel.RowWarning));
+          e.Cache.RaiseExceptionHandling<ARInvoice.refNbr>(e.Row, e.Row.RefNbr, new PXSetPropertyException(e.Row, QUAVEROMessages.QUAVEROError.INVOICE_USED, PXErrorLevel.RowWarning));
           e.NewValue = false;
         }
       }

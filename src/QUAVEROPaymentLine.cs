@@ -8,7 +8,7 @@ using CM = PX.Objects.CM;
 
 namespace Alvinix.LB
 {
-    [PXCacheName("QUAVEROPaymentLine")]
+    [PXCacheName(QUAVEROMessages.QUAVEROCacheName.CWLBPAYMENT_LINES)]
     [PXPrimaryGraph(typeof(QUAVEROSetupMaint))]
     [Serializable]
     public class QUAVEROPaymentLine : PXBqlTable, IBqlTable

@@ -19,7 +19,7 @@ namespace Alvinix.LB
         public PXFilter<QUAVEROLicense> License;
 
         [PXFilterable]
-        [PXViewName("Payment Lines")]
+        [PXViewName(QUAVEROMessages.QUAVEROFriendlyViewName.CWLBPAYMENT_LINES)]
         [PXImport(typeof(QUAVEROPaymentLine))]
         public PXSelect<QUAVEROPaymentLineImport> PaymentLineImportRecords;
 

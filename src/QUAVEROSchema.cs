@@ -8,7 +8,7 @@ namespace Alvinix.LB
     /// Header of a lockbox file layout; QUAVEROSchemaRecType rows hang off it through SchemaId.
     /// </summary>
     [Serializable]
-    [PXCacheName("QUAVEROSchema")]
+    [PXCacheName(QUAVEROMessages.QUAVEROCacheName.CWLBSCHEMA)]
     public class QUAVEROSchema : PXBqlTable, IBqlTable
     {
         #region Keys

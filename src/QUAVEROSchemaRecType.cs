@@ -9,7 +9,7 @@ namespace Alvinix.LB
     /// the parent's identity plus the record type code.
     /// </summary>
     [Serializable]
-    [PXCacheName("QUAVEROSchemaRecType")]
+    [PXCacheName(QUAVEROMessages.QUAVEROCacheName.CWLBSCHEMARECORDS)]
     public class QUAVEROSchemaRecType : PXBqlTable, IBqlTable
     {
         #region Keys

@@ -13,7 +13,7 @@ namespace Alvinix.LB
 	/// import layout.
 	/// </summary>
 	[Serializable]
-	[PXCacheName("QUAVEROSetup")]
+	[PXCacheName(QUAVEROMessages.QUAVEROCacheName.CWLBSETUP)]
 	[PXPrimaryGraph(typeof(QUAVEROSetupMaint))]
 	public class QUAVEROSetup : PXBqlTable, IBqlTable
 	{
