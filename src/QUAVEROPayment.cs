@@ -107,7 +107,7 @@ namespace Alvinix.LB
 		public abstract class status : QUAVEROListField_Status_Payment { }
 		[PXDBString(1, IsFixed = true)]
 		[QUAVEROListField_Status_Payment.QUAVEROList()]
-		[PXDefault("O")]
+		[PXDefault(CWLBIDs.QUAVEROStatusPayment.OPEN)]
 		[PXUIField(DisplayName = "Status", Visibility = PXUIVisibility.SelectorVisible)]
 		public virtual string Status { get; set; }
 		#endregion

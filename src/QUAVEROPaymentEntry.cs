@@ -264,7 +264,7 @@ namespace Alvinix.LB
       {
         QUAVEROPaymentLine lineCopy = (QUAVEROPaymentLine)PaymentLines.Cache.CreateCopy(line);
         lineCopy.Matched = false;
-        lineCopy.MatchType = "X";
+        lineCopy.MatchType = CWLBIDs.QUAVEROMatchType.NOT_MATCHED;
         lineCopy.CheckLink = null;
         lineCopy.Selected = false;
         // Unlinking resets the amounts: unapplied is invoice amount less payment amount and
@@ -339,7 +339,7 @@ namespace Alvinix.LB
             if (Remainder == 0)
             {
               QUAVEROPayment row = (QUAVEROPayment)nGraph.PaymentRecords.Cache.CreateCopy(nGraph.PaymentRecords.Current);
-              row.Status = "C";
+              row.Status = CWLBIDs.QUAVEROStatusPayment.COMPLETED;
               nGraph.PaymentRecords.Update(row);
               nGraph.Actions.PressSave();
             }
@@ -435,15 +435,15 @@ namespace Alvinix.LB
                   {
                     switch (parser.SchemaField[i].DataType)
                     {
-                      case "N":
+                      case CWLBIDs.QUAVERODataType.NUMBER:
                         try { nGraph.PaymentLines.Cache.SetValue(row, parser.SchemaField[i].Mapping, parser.GetNumberValue((int)parser.SchemaField[i].FieldId)); }
                         catch (Exception e) { throw new PXException(PXMessages.LocalizeFormat(QUAVEROMessages.QUAVEROError.PARSE_ERROR_FIELDFORMAT, e.Message, accum[0], i, parser.Fields[i])); }
                         break;
-                      case "D":
+                      case CWLBIDs.QUAVERODataType.DATE:
                         try { nGraph.PaymentLines.Cache.SetValue(row, parser.SchemaField[i].Mapping, parser.GetDateValue((int)parser.SchemaField[i].FieldId)); }
                         catch (Exception e) { throw new PXException(PXMessages.LocalizeFormat(QUAVEROMessages.QUAVEROError.PARSE_ERROR_FIELDFORMAT, e.Message, accum[0], i, parser.Fields[i])); }
                         break;
-                      case "S":
+                      case CWLBIDs.QUAVERODataType.STRING:
                         try { nGraph.PaymentLines.Cache.SetValue(row, parser.SchemaField[i].Mapping, parser.Fields[i].Trim()); }
                         catch (Exception e) { throw new PXException(PXMessages.LocalizeFormat(QUAVEROMessages.QUAVEROError.PARSE_ERROR_FIELDFORMAT, e.Message, accum[0], i, parser.Fields[i])); }
                         break;
@@ -471,20 +471,20 @@ namespace Alvinix.LB
                 {
                   switch (action.Action)
                   {
-                    case "I":
+                    case CWLBIDs.QUAVEROAction.INCREMENT:
                       accum[(int)action.AccumId]++;
                       break;
 
-                    case "R":
+                    case CWLBIDs.QUAVEROAction.RESET:
                       accum[(int)action.AccumId] = 0;
                       break;
 
-                    case "A":
+                    case CWLBIDs.QUAVEROAction.ADD:
                       try { accum[(int)action.AccumId] += parser.GetNumberValue((int)action.FieldID); }
                       catch (Exception e) { throw new PXException(PXMessages.LocalizeFormat(QUAVEROMessages.QUAVEROError.PARSE_ERROR_ACTIONFILEFMT, e.Message, accum[0], action.FieldID, parser.Fields[(int)action.FieldID - 1])); }
                       break;
 
-                    case "T":
+                    case CWLBIDs.QUAVEROAction.TEST:
                       decimal Field = 0;
                       try { Field = parser.GetNumberValue((int)action.FieldID); }
                       catch (Exception e) { throw new PXException(PXMessages.LocalizeFormat(QUAVEROMessages.QUAVEROError.PARSE_ERROR_ACTIONFILEFMT, e.Message, accum[0], action.FieldID, parser.Fields[(int)action.FieldID - 1])); }
@@ -712,11 +712,11 @@ namespace Alvinix.LB
           resultRow = SearchForInvoiceDocument(cleanedInvoiceNbr, customerID);
           if (resultRow == null)
           {
-            cleanedInvoiceNbr = GetInvoiceNbrWithLeadingZeros(lockRow.InvoiceNbr, "INV");
+            cleanedInvoiceNbr = GetInvoiceNbrWithLeadingZeros(lockRow.InvoiceNbr, ARDocType.Invoice);
             resultRow = SearchForInvoiceDocument(cleanedInvoiceNbr, customerID);
             if (resultRow == null)
             {
-              cleanedInvoiceNbr = GetInvoiceNbrWithLeadingZeros(lockRow.InvoiceNbr, "CRM");
+              cleanedInvoiceNbr = GetInvoiceNbrWithLeadingZeros(lockRow.InvoiceNbr, ARDocType.CreditMemo);
               resultRow = SearchForInvoiceDocument(cleanedInvoiceNbr, customerID);
               if (resultRow == null)
               {
@@ -767,11 +767,11 @@ namespace Alvinix.LB
           resultRow = SearchByReference(cleanedInvoiceNbr);
           if (resultRow == null)
           {
-            cleanedInvoiceNbr = GetInvoiceNbrWithLeadingZeros(lockRow.InvoiceNbr, "INV");
+            cleanedInvoiceNbr = GetInvoiceNbrWithLeadingZeros(lockRow.InvoiceNbr, ARDocType.Invoice);
             resultRow = SearchByReference(cleanedInvoiceNbr);
             if (resultRow == null)
             {
-              cleanedInvoiceNbr = GetInvoiceNbrWithLeadingZeros(lockRow.InvoiceNbr, "CRM");
+              cleanedInvoiceNbr = GetInvoiceNbrWithLeadingZeros(lockRow.InvoiceNbr, ARDocType.CreditMemo);
               resultRow = SearchByReference(cleanedInvoiceNbr);
               if (resultRow == null)
               {
@@ -959,24 +959,24 @@ namespace Alvinix.LB
                   {
                     // Credit memos get a negative PayAmount through signMultiplier, and their
                     // balance is reduced by the positive amount.
-                    invoiceCopyUpdate.PayAmount = invoiceCopyUpdate.DocType == "CRM" ? signMultiplier * arInvoiceRow.CuryDocBal : arInvoiceRow.CuryDocBal;
-                    invoiceCopyUpdate.DocBal = arInvoiceRow.CuryDocBal - (invoiceCopyUpdate.DocType == "CRM" ? signMultiplier * invoiceCopyUpdate.PayAmount : invoiceCopyUpdate.PayAmount);
+                    invoiceCopyUpdate.PayAmount = invoiceCopyUpdate.DocType == ARDocType.CreditMemo ? signMultiplier * arInvoiceRow.CuryDocBal : arInvoiceRow.CuryDocBal;
+                    invoiceCopyUpdate.DocBal = arInvoiceRow.CuryDocBal - (invoiceCopyUpdate.DocType == ARDocType.CreditMemo ? signMultiplier * invoiceCopyUpdate.PayAmount : invoiceCopyUpdate.PayAmount);
                     lineCopy.CuryAppliedAmount += invoiceCopyUpdate.PayAmount;
                     lineCopy.CuryUnappliedAmount -= invoiceCopyUpdate.PayAmount;
                     // The line stays unmatched while some amount remains unapplied, so later
                     // invoices in this loop can still use it.
                     lineCopy.Matched = (lInvoiceMatchedAndSelected.Count() >= 1 && lineCopy.CuryUnappliedAmount > 0) ? false : true;
-                    lineCopy.MatchType = (auto == false) ? "M" : "A";
+                    lineCopy.MatchType = (auto == false) ? CWLBIDs.QUAVEROMatchType.MANUAL : CWLBIDs.QUAVEROMatchType.AUTO;
                     lineCopy.Selected = false;
                   } else
                   {
-                    invoiceCopyUpdate.PayAmount = invoiceCopyUpdate.DocType == "CRM" ? signMultiplier * totalPaymentAmountSelected : totalPaymentAmountSelected;
-                    invoiceCopyUpdate.DocBal = arInvoiceRow.CuryDocBal - (invoiceCopyUpdate.DocType == "CRM" ? signMultiplier * totalPaymentAmountSelected : totalPaymentAmountSelected);
+                    invoiceCopyUpdate.PayAmount = invoiceCopyUpdate.DocType == ARDocType.CreditMemo ? signMultiplier * totalPaymentAmountSelected : totalPaymentAmountSelected;
+                    invoiceCopyUpdate.DocBal = arInvoiceRow.CuryDocBal - (invoiceCopyUpdate.DocType == ARDocType.CreditMemo ? signMultiplier * totalPaymentAmountSelected : totalPaymentAmountSelected);
 
                     lineCopy.CuryAppliedAmount += totalPaymentAmountSelected;
                     lineCopy.CuryUnappliedAmount = 0;
                     lineCopy.Matched = true;
-                    lineCopy.MatchType = (auto == false) ? "M" : "A";
+                    lineCopy.MatchType = (auto == false) ? CWLBIDs.QUAVEROMatchType.MANUAL : CWLBIDs.QUAVEROMatchType.AUTO;
                     lineCopy.Selected = false;
                   }
                   if (lineCopy.CustomerID != arInvoiceRow.CustomerID)
@@ -994,7 +994,7 @@ namespace Alvinix.LB
                 decimal InvoiceAmount = Math.Abs((decimal)lineCopy.CuryInvoiceAmount);
                 decimal? CuryApplied = InvoiceAmount - lineCopy.CuryAppliedAmount;
 
-                if (invoiceCopyUpdate.DocType == "CRM")
+                if (invoiceCopyUpdate.DocType == ARDocType.CreditMemo)
                 {
                   invoiceCopyUpdate.CuryOrigDocAmt = Math.Abs(invoiceCopyUpdate.CuryOrigDocAmt.Value);
                   invoiceCopyUpdate.PayAmount = CuryApplied;
@@ -1016,7 +1016,7 @@ namespace Alvinix.LB
                 lineCopy.CuryAppliedAmount += lineCopy.CuryUnappliedAmount;
                 lineCopy.CuryUnappliedAmount = 0;
                 lineCopy.Matched = true;
-                lineCopy.MatchType = (auto == false) ? "M" : "A";
+                lineCopy.MatchType = (auto == false) ? CWLBIDs.QUAVEROMatchType.MANUAL : CWLBIDs.QUAVEROMatchType.AUTO;
                 lineCopy.Selected = false; 
 
                 if (lineCopy.CustomerID != arInvoiceRow.CustomerID)
@@ -1096,7 +1096,7 @@ namespace Alvinix.LB
 
           // Every line and matched invoice of the batch is passed in; CreatePaymentDocument picks
           // out those for this CheckLink that have no payment reference yet.
-          this.CreatePaymentDocument(chekGroup.Key, "PPP", this.PaymentLines.Select().RowCast<QUAVEROPaymentLine>().ToList(),
+          this.CreatePaymentDocument(chekGroup.Key, CWLBIDs.QUAVEROLockPaymentType.PAYMENT_APPLICATION, this.PaymentLines.Select().RowCast<QUAVEROPaymentLine>().ToList(),
             this.InvoiceMatched.Select().RowCast<QUAVEROPaymentInvoice>().ToList(), "PMT");
           // Lines are marked processed and saved once per group, so a failure in a later group
           // leaves earlier groups posted and marked, and a rerun skips them.
@@ -1154,7 +1154,7 @@ namespace Alvinix.LB
       {
         try
         {
-          this.CreatePaymentDocument(chekGroup.Key, "PRP", this.PaymentLines.Select().RowCast<QUAVEROPaymentLine>().ToList(), null, "PPM");
+          this.CreatePaymentDocument(chekGroup.Key, CWLBIDs.QUAVEROLockPaymentType.PREPAYMENT, this.PaymentLines.Select().RowCast<QUAVEROPaymentLine>().ToList(), null, "PPM");
           foreach (QUAVEROPaymentLine line in chekGroup)
           {
             var lineCopy = (QUAVEROPaymentLine)this.PaymentLines.Cache.CreateCopy(line);
@@ -1176,7 +1176,7 @@ namespace Alvinix.LB
       {
         try
         {
-          this.CreatePaymentDocument(chekGroup.Key, "PAY", this.PaymentLines.Select().RowCast<QUAVEROPaymentLine>().ToList(), null);
+          this.CreatePaymentDocument(chekGroup.Key, CWLBIDs.QUAVEROLockPaymentType.PAYMENT, this.PaymentLines.Select().RowCast<QUAVEROPaymentLine>().ToList(), null);
           foreach (QUAVEROPaymentLine line in chekGroup)
           {
             var lineCopy = (QUAVEROPaymentLine)this.PaymentLines.Cache.CreateCopy(line);
@@ -1211,7 +1211,7 @@ namespace Alvinix.LB
         PX.Objects.GL.OpenPeriodAttribute.SetThrowErrorExternal<ARPayment.adjFinPeriodID>(pe.Document.Cache, false);
 
         List<QUAVEROPaymentLine> quaveRoPaymentLines = new List<QUAVEROPaymentLine>();
-        if (type == "PPP")
+        if (type == CWLBIDs.QUAVEROLockPaymentType.PAYMENT_APPLICATION)
         {
           // Lines that already carry a payment reference are left out, so lines handled by
           // UpdatePaymentDocument do not create a second payment.
@@ -1406,10 +1406,10 @@ namespace Alvinix.LB
         return invoiceNbr;
 
       string numberingID = null;
-      if (type == "INV")
+      if (type == ARDocType.Invoice)
       {
         numberingID = arSetup.InvoiceNumberingID;
-      } else if (type == "CRM")
+      } else if (type == ARDocType.CreditMemo)
       {
         numberingID = arSetup.CreditAdjNumberingID;
       }
@@ -1491,7 +1491,7 @@ namespace Alvinix.LB
       {
         // Write-offs are allowed only for customers with small-balance write-off turned on and a
         // positive limit, and never on credit memos.
-        row.SmallBalanceAllow = AR_Customer.SmallBalanceAllow == true && AR_Customer.SmallBalanceLimit > 0 && row.DocType != "CRM";
+        row.SmallBalanceAllow = AR_Customer.SmallBalanceAllow == true && AR_Customer.SmallBalanceLimit > 0 && row.DocType != ARDocType.CreditMemo;
         row.BranchID = AR_Invoice.BranchID;
         row.CustomerID = AR_Invoice.CustomerID;
         row.CustomerCD = AR_Customer.AcctCD;
@@ -1876,7 +1876,7 @@ namespace Alvinix.LB
 
       // The write-off limit is checked at save time as well, because the grid may hold values
       // typed before the customer settings changed.
-      bool invalidValueStandard = AR_Customer?.SmallBalanceAllow == true && AR_Customer.SmallBalanceLimit > 0 && e.Row.DocType != "CRM";
+      bool invalidValueStandard = AR_Customer?.SmallBalanceAllow == true && AR_Customer.SmallBalanceLimit > 0 && e.Row.DocType != ARDocType.CreditMemo;
 
       if (AR_Customer != null && invalidValueStandard)
       {

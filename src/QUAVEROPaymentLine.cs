@@ -173,7 +173,7 @@ namespace Alvinix.LB
         /// </summary>
         [PXDBString(1, IsFixed = true)]
         [QUAVEROListField_Status_Payment_Line.QUAVEROList()]
-        [PXDefault("O")]
+        [PXDefault(CWLBIDs.QUAVEROStatusPaymentLine.OPEN)]
         [PXUIField(DisplayName = "Status")]
         public virtual String Status
         {
@@ -247,7 +247,7 @@ namespace Alvinix.LB
         /// </summary>
         [PXDBString(1, IsFixed = true)]
         [QUAVEROListField_MatchType.QUAVEROList()]
-        [PXDefault("X")]
+        [PXDefault(CWLBIDs.QUAVEROMatchType.NOT_MATCHED)]
         [PXUIField(DisplayName = "Match Type", Enabled = false)]
         public virtual String MatchType
         {

@@ -81,7 +81,7 @@ namespace Alvinix.LB
         {
             if (paymentLineRow != null && importRow != null)
             {
-                paymentLineRow.MatchType = "M";
+                paymentLineRow.MatchType = CWLBIDs.QUAVEROMatchType.MANUAL;
                 paymentLineRow.BatchID = importRow.BatchID;
                 paymentLineRow.BatchItemID = importRow.BatchItemID;
                 paymentLineRow.ABART = importRow.ABART;

@@ -100,7 +100,7 @@ namespace Alvinix.LB
         /// </summary>
         [PXDBString(1, IsFixed = true)]
         [QUAVEROSchemaField_DataType.QUAVEROList()]
-        [PXDefault("S")]
+        [PXDefault(CWLBIDs.QUAVERODataType.STRING)]
         [PXUIField(DisplayName = "Data Type")]
         public virtual String DataType { get; set; }
 
@@ -130,7 +130,7 @@ namespace Alvinix.LB
         /// </summary>
         [PXDBString(20)]
         [QUAVEROSchemaFields_DateFormat.QUAVEROList()]
-        [PXDefault("<default>")]
+        [PXDefault(CWLBIDs.QUAVERODateFormat.DATEFORMAT00)]
         [PXUIField(DisplayName = "Date Format")]
         public virtual String DateFormat { get; set; }
 

@@ -38,14 +38,14 @@ namespace Alvinix.LB
             // Any other layout value leaves visibility as it was last set.
             switch (row.LayoutType)
             {
-                case "P":
+                case CWLBIDs.QUAVEROLayoutType.POSITIONAL:
                     PXUIFieldAttribute.SetVisible<QUAVEROSchema.delimiter>(e.Cache, row, false);
                     PXUIFieldAttribute.SetVisible<QUAVEROSchema.startPos>(e.Cache, row, true);
                     PXUIFieldAttribute.SetVisible<QUAVEROSchema.length>(e.Cache, row, true);
                     PXUIFieldAttribute.SetVisible<QUAVEROSchema.ignoreFirstRow>(e.Cache, row, false);
                     break;
 
-                case "D":
+                case CWLBIDs.QUAVEROLayoutType.DELIMITED:
                     PXUIFieldAttribute.SetVisible<QUAVEROSchema.delimiter>(e.Cache, row, true);
                     PXUIFieldAttribute.SetVisible<QUAVEROSchema.startPos>(e.Cache, row, false);
                     PXUIFieldAttribute.SetVisible<QUAVEROSchema.length>(e.Cache, row, false);
@@ -69,17 +69,17 @@ namespace Alvinix.LB
             // "N" enables scale only, "D" enables the date format only, and "S" enables neither.
             switch (row.DataType)
             {
-                case "N":
+                case CWLBIDs.QUAVERODataType.NUMBER:
                     PXUIFieldAttribute.SetEnabled<QUAVEROSchemaField.dateFormat>(e.Cache, row, false);
                     PXUIFieldAttribute.SetEnabled<QUAVEROSchemaField.scale>(e.Cache, row, true);
                     break;
 
-                case "D":
+                case CWLBIDs.QUAVERODataType.DATE:
                     PXUIFieldAttribute.SetEnabled<QUAVEROSchemaField.dateFormat>(e.Cache, row, true);
                     PXUIFieldAttribute.SetEnabled<QUAVEROSchemaField.scale>(e.Cache, row, false);
                     break;
 
-                case "S":
+                case CWLBIDs.QUAVERODataType.STRING:
                     PXUIFieldAttribute.SetEnabled<QUAVEROSchemaField.dateFormat>(e.Cache, row, false);
                     PXUIFieldAttribute.SetEnabled<QUAVEROSchemaField.scale>(e.Cache, row, false);
                     break;
@@ -89,12 +89,12 @@ namespace Alvinix.LB
             // Schema.Current without a null check.
             switch (Schema.Current.LayoutType)
             {
-                case "P":
+                case CWLBIDs.QUAVEROLayoutType.POSITIONAL:
                     PXUIFieldAttribute.SetEnabled<QUAVEROSchemaField.startPos>(e.Cache, row, true);
                     PXUIFieldAttribute.SetEnabled<QUAVEROSchemaField.length>(e.Cache, row, true);
                     break;
 
-                case "D":
+                case CWLBIDs.QUAVEROLayoutType.DELIMITED:
                     PXUIFieldAttribute.SetEnabled<QUAVEROSchemaField.startPos>(e.Cache, row, false);
                     PXUIFieldAttribute.SetEnabled<QUAVEROSchemaField.length>(e.Cache, row, false);
                     break;
