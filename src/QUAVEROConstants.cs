@@ -6,7 +6,7 @@ namespace Alvinix.LB
         /// This prefix is matched against invoice numbers elsewhere; changing it changes which
         /// references are recognised.
         /// </summary>
-        public const string InvoicePrefix1 = "IN-";
+        public const string InvoicePrefix = "IN-";
 
     }
 

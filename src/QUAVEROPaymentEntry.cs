@@ -104,7 +104,6 @@ namespace Alvinix.LB
         QUAVEROChecksWithARInvoice checkWithInvoices = checksMatchedWithARInvoice.Find(delegate(QUAVEROChecksWithARInvoice x) { return x.CheckNbr == lockRow.CheckNbr?.Trim(); });
 
         QUAVEROPaymentLine lockRowCopy = PaymentLines.Cache.CreateCopy(lockRow) as QUAVEROPaymentLine;
-        foundDoc = null;
 
         // Matching tries the invoice number first and falls back to an exact amount match only if
         // no number matches.
@@ -134,7 +133,7 @@ namespace Alvinix.LB
         }
 
       }
-      foreach (Alvinix.LB.QUAVEROSharedClasses.QUAVEROChecksWithARInvoice checkWithInvoices in checksMatchedWithARInvoice)
+      foreach (QUAVEROChecksWithARInvoice checkWithInvoices in checksMatchedWithARInvoice)
       {
         foreach (ARInvoice invoiceRow in checkWithInvoices.Invoices)
         {
@@ -636,12 +635,12 @@ namespace Alvinix.LB
     /// example, lines 500, 500 and 300 in one item give 500. Lines without a batch are summed one
     /// by one.
     /// </summary>
-    public virtual decimal CalculateCheckTotalAmt(QUAVEROPayment quaveRoPaymentLineRow)
+    public virtual decimal CalculateCheckTotalAmt(QUAVEROPayment quaveRoPaymentRow)
     {
       // Checks has to be count once pr having the same bachnbr and batchitem.
 
       var lPaymentToProcessGroup = PXSelect<QUAVEROPaymentLine, Where<QUAVEROPaymentLine.refNbr, Equal<Required<QUAVEROPayment.refNbr>>>>
-                                   .Select(this, quaveRoPaymentLineRow.RefNbr).RowCast<QUAVEROPaymentLine>().ToList();
+                                   .Select(this, quaveRoPaymentRow.RefNbr).RowCast<QUAVEROPaymentLine>().ToList();
 
       decimal result = 0;
 
@@ -720,7 +719,7 @@ namespace Alvinix.LB
               resultRow = SearchForInvoiceDocument(cleanedInvoiceNbr, customerID);
               if (resultRow == null)
               {
-                cleanedInvoiceNbr = GetInvoiceWithPrefix(lockRow.InvoiceNbr, QUAVEROConstants.InvoicePrefix1);
+                cleanedInvoiceNbr = GetInvoiceWithPrefix(lockRow.InvoiceNbr, QUAVEROConstants.InvoicePrefix);
                 resultRow = SearchForInvoiceDocument(cleanedInvoiceNbr, customerID);
                 if (resultRow != null)
                   UpdatePaymentLineWithNewInvoiceNbr(cache, lockRow, cleanedInvoiceNbr);
@@ -775,7 +774,7 @@ namespace Alvinix.LB
               resultRow = SearchByReference(cleanedInvoiceNbr);
               if (resultRow == null)
               {
-                cleanedInvoiceNbr = GetInvoiceWithPrefix(lockRow.InvoiceNbr, QUAVEROConstants.InvoicePrefix1);
+                cleanedInvoiceNbr = GetInvoiceWithPrefix(lockRow.InvoiceNbr, QUAVEROConstants.InvoicePrefix);
                 resultRow = SearchForInvoiceDocument(cleanedInvoiceNbr, customerID);
                 if (resultRow != null)
                   UpdatePaymentLineWithNewInvoiceNbr(cache, lockRow, cleanedInvoiceNbr);
@@ -950,8 +949,7 @@ namespace Alvinix.LB
               // and is left with a balance of 300.
               if (cntQUAVEROPaymentLine == 1 && auto == false)
               {
-                decimal? appliedAmount = lineCopy.CuryCheckAmount - lineCopy.CuryAppliedAmount;
-                decimal? totalPaymentAmountSelected = appliedAmount;
+                decimal? totalPaymentAmountSelected = lineCopy.CuryCheckAmount - lineCopy.CuryAppliedAmount;
                 // When nothing remains on the check, the line is left unchanged for this invoice.
                 if (totalPaymentAmountSelected > 0)
                 {
@@ -1417,13 +1415,13 @@ namespace Alvinix.LB
       if (numberingID != null)
       {
         // The sequence with the earliest start date is used for the length.
-        NumberingSequence iN = PXSelect<NumberingSequence,
+        NumberingSequence sequence = PXSelect<NumberingSequence,
           Where<NumberingSequence.numberingID, Equal<Required<NumberingSequence.numberingID>>>,
           OrderBy<Asc<NumberingSequence.startDate>>>.Select(this, numberingID);
 
-        if (iN != null)
+        if (sequence != null)
         {
-          int length = iN.LastNbr.Length;
+          int length = sequence.LastNbr.Length;
           invoiceNbr = invoiceNbr.PadLeft(length, '0');
         }
       }
@@ -1551,12 +1549,10 @@ namespace Alvinix.LB
           BAIFile.RemitterName = line.Substring(50).Trim();
         } else if (line.Substring(0, 1) == "4")
         {
-          QUAVEROPaymentLine row = (QUAVEROPaymentLine)PaymentLines.Cache.CreateInstance();
-
-          row = (QUAVEROPaymentLine)PaymentLines.Cache.Insert();
+          QUAVEROPaymentLine row = (QUAVEROPaymentLine)PaymentLines.Cache.Insert();
           row = (QUAVEROPaymentLine)PaymentLines.Cache.CreateCopy(row);
 
-          decimal tempDecimal = (0);
+          decimal tempDecimal = 0;
           DateTime tempDateTime = new DateTime();
 
           row.BatchID = BAIFile.BatchNbr;

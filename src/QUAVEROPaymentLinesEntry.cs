@@ -37,25 +37,25 @@ namespace Alvinix.LB
             // staged line, not on the grid's filtered or unsaved rows.
             PXLongOperation.StartOperation(this, delegate ()
             {
-                QUAVEROPaymentEntry pmtEntryGrapgh = PXGraph.CreateInstance<QUAVEROPaymentEntry>();
+                QUAVEROPaymentEntry pmtEntryGraph = PXGraph.CreateInstance<QUAVEROPaymentEntry>();
                 QUAVEROPaymentLinesEntry pmtLinesEntryGraph = PXGraph.CreateInstance<QUAVEROPaymentLinesEntry>();
 
                 // All staged lines are read, regardless of any user filter on the screen.
                 var importLines = pmtLinesEntryGraph.PaymentLineImportRecords.Select();
 
                 // Insert payment
-                pmtEntryGrapgh.PaymentRecords.Current = pmtEntryGrapgh.PaymentRecords.Insert((QUAVEROPayment)pmtEntryGrapgh.PaymentRecords.Cache.CreateInstance());
+                pmtEntryGraph.PaymentRecords.Current = pmtEntryGraph.PaymentRecords.Insert((QUAVEROPayment)pmtEntryGraph.PaymentRecords.Cache.CreateInstance());
 
                 foreach (PXResult<QUAVEROPaymentLineImport> imp in importLines)
                 {
                     QUAVEROPaymentLineImport importRow = (QUAVEROPaymentLineImport)imp;
 
                     // Create Payment Detail Line
-                    QUAVEROPaymentLine pmtLineRecord = (QUAVEROPaymentLine)pmtEntryGrapgh.PaymentLines.Cache.CreateInstance();
+                    QUAVEROPaymentLine pmtLineRecord = (QUAVEROPaymentLine)pmtEntryGraph.PaymentLines.Cache.CreateInstance();
                     // Copies field by field; the payment line gets its own cache instance before
                     // insert.
                     pmtLinesEntryGraph.CopyImportLineToPaymentLine(importRow, pmtLineRecord);
-                    pmtLineRecord = pmtEntryGrapgh.PaymentLines.Insert(pmtLineRecord);
+                    pmtLineRecord = pmtEntryGraph.PaymentLines.Insert(pmtLineRecord);
 
                     //Remove Processed rec from Import table
                     pmtLinesEntryGraph.PaymentLineImportRecords.Cache.Delete(importRow);
@@ -63,12 +63,12 @@ namespace Alvinix.LB
 
                 // The payment is saved before the staged lines are deleted, so a failure while
                 // saving the payment leaves the staging rows in place.
-                pmtEntryGrapgh.Actions.PressSave();
+                pmtEntryGraph.Actions.PressSave();
                 pmtLinesEntryGraph.Actions.PressSave();
 
                 // Sends the user to the new payment after both saves; this runs even when no lines
                 // were staged, yielding an empty payment.
-                throw new PXRedirectRequiredException(pmtEntryGrapgh, null);
+                throw new PXRedirectRequiredException(pmtEntryGraph, null);
             }
             );
 
